@@ -1,0 +1,7 @@
+namespace Engine.Base
+{
+    public interface IUniqueObject
+    {
+        int GetUniqueID();
+    }
+}

@@ -1,0 +1,405 @@
+#region Using Directives
+
+using System;
+using System.Collections.Generic;
+using Engine.Base;
+using Microsoft.Xna.Framework.Input;
+
+using com.talrerex.HurricaneXOL.Engine;
+using System.Xml;
+using System.Diagnostics;
+#endregion
+
+namespace com.talrerex.HurricaneXOL.Protocols.Input
+{
+    public partial class VirtualGamePad : IGameInput
+    {
+        public const int HistoryDepth = 20;
+        /// <summary>
+        /// Maximum Threshold to check combo   200ms
+        /// </summary>
+        public const int ComboThreshold = 200;
+        int _playerIndex = 0;
+        int _currentHistoryIndex = 0;
+		bool _cleared = false;
+		internal VirtualGamePadManager Manager { get; set;}
+        Dictionary<int, VirtualKeyMapping> _virtualKeys = 
+            new Dictionary<int, VirtualKeyMapping>();
+
+        List<VirtualPadState> _keyStatesHistory = new List<VirtualPadState>(HistoryDepth);
+
+        #region constructors
+        public VirtualGamePad(int index, VirtualGamePadManager manager)
+        {
+            _playerIndex = index;
+			Manager = manager;
+            InitInternal();
+        }
+
+        private void InitInternal()
+        {
+            AddMapping( Buttons.LeftThumbstickLeft, VirtualPadKeys.LeftButton);
+            AddMapping( Buttons.LeftThumbstickRight, VirtualPadKeys.RightButton);
+            AddMapping( Buttons.LeftThumbstickUp, VirtualPadKeys.UpButton);
+            AddMapping( Buttons.LeftThumbstickDown, VirtualPadKeys.DownButton);
+
+            AddMapping( Buttons.A, VirtualPadKeys.Key6);
+            AddMapping( Buttons.X, VirtualPadKeys.Key7);
+            AddMapping( Buttons.B, VirtualPadKeys.Key8);
+            AddMapping( Buttons.Y, VirtualPadKeys.Key9);
+
+            AddMapping( Buttons.LeftShoulder, VirtualPadKeys.Key18);
+            AddMapping( Buttons.RightShoulder, VirtualPadKeys.Key19);
+            AddMapping( Buttons.LeftTrigger, VirtualPadKeys.Key20);
+            AddMapping( Buttons.RightTrigger, VirtualPadKeys.Key21);
+
+            AddMapping( Buttons.Back, VirtualPadKeys.Key27);
+            AddMapping( Buttons.Start, VirtualPadKeys.Key26);
+            AddMapping( Buttons.LeftStick, VirtualPadKeys.Key22);
+            AddMapping( Buttons.RightStick, VirtualPadKeys.Key23);
+
+            AddMapping(PcGamePadKeys.Button1, VirtualPadKeys.Key6);
+            AddMapping(PcGamePadKeys.Button3, VirtualPadKeys.Key7);
+            AddMapping(PcGamePadKeys.Button2, VirtualPadKeys.Key8);
+            AddMapping(PcGamePadKeys.Button4, VirtualPadKeys.Key9);
+
+            AddMapping(PcGamePadKeys.Button5, VirtualPadKeys.Key18);
+            AddMapping(PcGamePadKeys.Button7, VirtualPadKeys.Key19);
+            AddMapping(PcGamePadKeys.Button6, VirtualPadKeys.Key20);
+            AddMapping(PcGamePadKeys.Button8, VirtualPadKeys.Key21);
+            AddMapping(PcGamePadKeys.Button9, VirtualPadKeys.Key27);
+            AddMapping(PcGamePadKeys.Button10, VirtualPadKeys.Key26);
+         }
+        #endregion
+
+        #region virtual mapping initialization
+
+        private void VerifyMappingExists(VirtualPadKeys mapedkey)
+        {
+            if (!_virtualKeys.ContainsKey((int)mapedkey))
+            {
+                _virtualKeys.Add((int)mapedkey, new VirtualKeyMapping());
+            }
+        }
+
+        public void AddMapping(Keys key, VirtualPadKeys mapedkey)
+        {
+            VerifyMappingExists(mapedkey);
+            _virtualKeys[(int)mapedkey].KeyBoardKey = key;
+            _virtualKeys[(int)mapedkey].MappingClass |= MappingClass.Keyboard;
+
+        }
+
+        public void AddMapping(MouseButtons button, VirtualPadKeys mapedkey)
+        {
+            VerifyMappingExists(mapedkey);
+            _virtualKeys[(int)mapedkey].MouseButton = button;
+            _virtualKeys[(int)mapedkey].MappingClass |= MappingClass.Mouse;
+        }
+
+        public void AddMapping(PcGamePadKeys button, VirtualPadKeys mapedkey)
+        {
+            VerifyMappingExists(mapedkey);
+            _virtualKeys[(int)mapedkey].PcPadButton = button;
+            _virtualKeys[(int)mapedkey].MappingClass |= MappingClass.PCPad;
+        }
+
+        public void AddMapping(Buttons button, VirtualPadKeys mapedkey)
+        {
+            VerifyMappingExists(mapedkey);
+            _virtualKeys[(int)mapedkey].PadKey = button;
+            _virtualKeys[(int)mapedkey].MappingClass |= MappingClass.GamePad ;
+        }
+        #endregion
+
+        #region Accessors
+        /// <summary>
+        /// Returns the state of key. There's a list of possible keys in VirtualPadKeys enum
+        /// </summary>
+        public VirtualPadKeyState this[VirtualPadKeys key]
+        {
+            get
+            {
+                return GetState(key);
+            }
+        }
+
+        public void Refresh(float deltaTime)
+        {
+			_cleared = false;
+            RefreshControls(deltaTime);
+        }
+
+        private void RefreshControls(float deltaTime)
+        {
+            VirtualPadState lastState = null;
+            VirtualPadState nextState = null;
+            if (_currentHistoryIndex > 0)
+            {
+                lastState = _keyStatesHistory[(_currentHistoryIndex - 1) % HistoryDepth];
+            }
+            if (_keyStatesHistory.Count < HistoryDepth)
+            {
+                nextState = new VirtualPadState();
+                _keyStatesHistory.Add(nextState);
+            }
+            else
+            {
+                nextState = _keyStatesHistory[(_currentHistoryIndex) % HistoryDepth];
+            }
+
+            _currentHistoryIndex++;
+
+            foreach (int key in _virtualKeys.Keys)
+            {
+                VirtualPadKeys mapedKey = (VirtualPadKeys)key;
+                RefreshKeyState(mapedKey, _virtualKeys[key], lastState, nextState, deltaTime);
+            }
+            Manager.GetThumbState(ref nextState.ThumbLeft, ref nextState.ThumbRight, _playerIndex);
+        }
+
+        private void RefreshKeyState(VirtualPadKeys item, VirtualKeyMapping virtualPadKeyMapping, VirtualPadState lastState, VirtualPadState nextState, float deltaTime)
+        {
+            VirtualPadKeyState nextKeyState;
+            if (!nextState.States.TryGetValue((int)item, out nextKeyState))
+            {
+                nextKeyState = new VirtualPadKeyState();
+                nextState.States.Add((int)item, nextKeyState);
+            }
+            else nextKeyState.Reset();
+
+            bool pressed = Manager.TestMapping(item, virtualPadKeyMapping, this._playerIndex);
+
+            if (lastState != null)
+            {
+                VirtualPadKeyState lastKeyState = lastState.States[(int)item];
+
+                if (lastKeyState.Pressed || lastKeyState.Pressing)
+                {
+                    if (pressed)
+                    {
+                        nextKeyState.Pressing = true;
+                        nextKeyState.HoldMs = ((VirtualPadKeyState)lastKeyState).HoldMs + deltaTime;
+                    }
+                    else
+                    {
+                        nextKeyState.Released = true;
+                        nextKeyState.HoldMs = 0;
+                    }
+                }
+                else
+                {
+                    if (pressed)
+                    {
+                        nextKeyState.Pressed = true;
+                        nextKeyState.RepeatCount = ((VirtualPadKeyState)lastKeyState).RepeatCount + 1;
+                    }
+                    else
+                    {
+                        nextKeyState.ReleaseMs = ((VirtualPadKeyState)lastKeyState).ReleaseMs + deltaTime;
+                        if (nextKeyState.ReleaseMs > ComboThreshold)
+                            nextKeyState.RepeatCount = 0;
+                    }
+                }
+            }
+            else
+            {
+                nextKeyState.RepeatCount = 1;
+                nextKeyState.Pressed = pressed;
+            }
+        }
+
+        public VirtualPadKeyState GetState(VirtualPadKeys key)
+        {
+            if (_currentHistoryIndex == 0 || _cleared)
+            {
+                return VirtualPadKeyState.Empty; 
+            }
+            int index = (_currentHistoryIndex - 1) % VirtualGamePad.HistoryDepth;
+            VirtualPadKeyState result;
+            if (_keyStatesHistory[index].States.TryGetValue((int)key, out result))
+            {
+                return result;
+            }
+            else
+            {
+                return VirtualPadKeyState.Empty;
+            }
+
+        }
+
+        public VirtualPadState State
+        {
+            get {
+                if (_currentHistoryIndex == 0 || _cleared)
+                {
+                    return null;
+                }
+                int index = (_currentHistoryIndex - 1) % VirtualGamePad.HistoryDepth;
+                return _keyStatesHistory[index]; 
+            }
+        }
+        #endregion
+
+
+        internal void LoadSettings(XmlNode item)
+        {
+            try
+            {
+                // for key mapping
+                XmlNodeList nodes = item.SelectNodes("KeyMapping");
+                foreach(XmlNode node in nodes )
+                {
+                    VirtualPadKeys key = (VirtualPadKeys)Enum.Parse(typeof(VirtualPadKeys), 
+                        Utility.GetStringAttribute(node, "key"), true);
+                    MappingClass mappingClass = (MappingClass)Enum.Parse(typeof(MappingClass), 
+                        Utility.GetStringAttribute(node, "class"), true);
+
+                    switch (mappingClass)
+                    {
+                        case MappingClass.GamePad:
+                            Buttons padkey = (Buttons)Enum.Parse(typeof(Buttons),
+                                Utility.GetStringAttribute(node, "mapping"), true);
+                            AddMapping(padkey, key);
+                            break;
+                        case MappingClass.Keyboard:
+                            Keys keyboardkey = (Keys)Enum.Parse(typeof(Keys),
+                                Utility.GetStringAttribute(node, "mapping"), true);
+                            AddMapping(keyboardkey, key);
+                            break;
+                        case MappingClass.PCPad:
+                            var pcpadkey = (PcGamePadKeys)Enum.Parse(typeof(PcGamePadKeys),
+                                Utility.GetStringAttribute(node, "mapping"), true);
+                            AddMapping(pcpadkey, key);
+                            break;
+                        case MappingClass.Mouse:
+                            var mousekey = (MouseButtons)Enum.Parse(typeof(MouseButtons),
+                                Utility.GetStringAttribute(node, "mapping"), true);
+                            AddMapping(mousekey, key);
+                            break;
+                        case MappingClass.None:
+                            break;
+                    }
+                }
+
+                var dpad = item.SelectSingleNode("DPad");
+                var dclass = (MappingClass)Enum.Parse(typeof(MappingClass), 
+                    Utility.GetStringAttribute(dpad, "class"), true);
+                switch (dclass)
+                {
+                    case MappingClass.Keyboard:
+                        var upkeyboardkey = GetKey<Keys>(dpad, "up");
+                        var downkeyboardkey = GetKey<Keys>(dpad, "down");
+                        var leftkeyboardkey = GetKey<Keys>(dpad, "left");
+                        var rightkeyboardkey = GetKey<Keys>(dpad, "right");
+                        AddDpadMapping(upkeyboardkey, downkeyboardkey, leftkeyboardkey, rightkeyboardkey);
+                        break;
+                    case MappingClass.GamePad:
+                        var uppadkey = GetKey<Buttons>(dpad, "up");
+                        var downpadkey = GetKey<Buttons>(dpad, "down");
+                        var leftpadkey = GetKey<Buttons>(dpad, "left");
+                        var rightpadkey = GetKey<Buttons>(dpad, "right");
+                        AddDpadMapping(uppadkey, downpadkey, leftpadkey, rightpadkey);
+                        break;
+                    case MappingClass.PCPad:
+                        var uppcpadkey = GetKey<PcGamePadKeys>(dpad, "up");
+                        var downpcpadkey = GetKey<PcGamePadKeys>(dpad, "down");
+                        var leftpcpadkey = GetKey<PcGamePadKeys>(dpad, "left");
+                        var rightpcpadkey = GetKey<PcGamePadKeys>(dpad, "right");
+                        AddDpadMapping(uppcpadkey,downpcpadkey,leftpcpadkey,rightpcpadkey);
+                        break;
+                    case MappingClass.Mouse:
+                        var upkey4 = GetKey<MouseButtons>(dpad, "up");
+                        var downkey4 = GetKey<MouseButtons>(dpad, "down");
+                        var leftkey4 = GetKey<MouseButtons>(dpad, "left");
+                        var rightkey4 = GetKey<MouseButtons>(dpad, "right");
+                        AddDpadMapping(upkey4, downkey4, leftkey4, rightkey4);
+                        break;
+                    case MappingClass.None:
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteLine(String.Format("Error in Setting: {0} \r\n\tStack{1}",
+                    ex.Message, ex.StackTrace));
+            }
+        }
+
+        public T GetKey<T>(XmlNode node, string key)
+        {
+            return (T)Enum.Parse(typeof(T), Utility.GetStringAttribute(node, key), true);
+        }
+
+        private void AddDpadMapping(Keys upkeyboardkey, Keys downkeyboardkey, Keys leftkeyboardkey, Keys rightkeyboardkey)
+        {
+        }
+
+        #region IGameInput Members
+
+		internal void ClearState()
+		{
+			if (_currentHistoryIndex == 0 )
+			{
+				return; 
+			}
+			_cleared = true;
+		}
+
+		public VirtualPadState GetPadState()
+		{
+			if (_currentHistoryIndex == 0 || _cleared)
+			{
+				return null;
+			}
+			int index = (_currentHistoryIndex - 1) % VirtualGamePad.HistoryDepth;
+			return _keyStatesHistory[index];
+		}
+
+
+        public bool GetKeyPressed(int key)
+        {
+			if (_cleared) 
+			{
+				return false;
+			}
+            VirtualPadKeyState state = GetKeyState(key);
+            return (state.Pressed);
+        }
+
+        public bool GetKeyPressing(int key)
+        {
+			if (_cleared) 
+			{
+				return false;
+			}
+			VirtualPadKeyState state = GetKeyState(key);
+            return (state.Pressing);
+        }
+
+        public bool GetKeyPressedOrPressing(int key)
+        {
+            return (GetKeyPressed(key) || GetKeyPressing(key));
+        }
+
+        public VirtualPadKeyState GetKeyState(int key)
+        {
+            if ((key >= 0) && (key < 32))
+                return GetState((VirtualPadKeys)key);
+
+            return GetSingleKeyState();
+         }
+
+        private VirtualPadKeyState GetSingleKeyState()
+        {
+            return VirtualPadKeyState.Empty;
+        }
+
+		public void Clear()
+		{
+			ClearState();
+		}
+
+		#endregion
+	}
+}
