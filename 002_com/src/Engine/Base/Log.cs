@@ -212,6 +212,9 @@ namespace Engine.Base
 
 			_watch = new Stopwatch();
 
+			// Append File logger, which writes once LogFile is set
+			AppendLogger(new FileLogger());
+
 			// Append Trace logger
 #if TRACE
 			TraceLogger tlogger = new TraceLogger() { Enabled = true };
