@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using Engine.Base;
 using Xunit;
@@ -10,12 +11,40 @@ namespace Tests.Com
         public void E1_Log_WritesFormattedLinesToLogFile()
         {
             string file = Path.GetTempFileName();
+            Log.Instance.Close();
             Log.Instance.LogFile = file;
             Log.Instance.CurrentLevel = Log.Level.Info;
             Log.Instance.Info(Log.Category.Engine, "hello {0}", 42);
             Log.Instance.Close();
-            string text = File.ReadAllText(file);
-            Assert.Matches(@"^\[Info\(\d+\)\]Engine-\d+:\d+--hello 42", text);
+            Assert.Matches(@"^\[Info\(\d+\)\]Engine-\d+:\d+--hello 42\r?\n$", File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void CurrentLevel_FiltersMoreDetailedLevels_AndEnableTraceSwitchesTraceOutput()
+        {
+            var listener = new StringWriter();
+            var textListener = new TextWriterTraceListener(listener);
+            Trace.Listeners.Add(textListener);
+            try
+            {
+                Log.Instance.EnableTrace = true;
+                Log.Instance.CurrentLevel = Log.Level.Warning;
+                Log.Instance.Warn("kept");
+                Log.Instance.Info("dropped");
+                Log.Instance.EnableTrace = false;
+                Log.Instance.Error("silent");
+                Trace.Flush();
+                string text = listener.ToString();
+                Assert.Contains("[Warn(", text);
+                Assert.Contains("--kept", text);
+                Assert.DoesNotContain("dropped", text);
+                Assert.DoesNotContain("silent", text);
+            }
+            finally
+            {
+                Trace.Listeners.Remove(textListener);
+                Log.Instance.CurrentLevel = Log.Level.Info;
+            }
         }
     }
 }

@@ -601,12 +601,14 @@ namespace com.talrerex.HurricaneXOL.Base
                     }
                 }
 
-                // If every polygon vanished, the previous generation stays current.
-                if (newPolyIndex > 0)
+                // If every polygon vanished, the frustum lies wholly outside this box plane: no
+                // points are left and CalculateShadowMatrix returns false.
+                if (newPolyIndex == 0)
                 {
-                    PolygonRIndex = newFirstIndex;
-                    Polygons = newPolyIndex;
+                    return;
                 }
+                PolygonRIndex = newFirstIndex;
+                Polygons = newPolyIndex;
 
                 Debug.Assert(PointsUsed <= PointsCount);
                 Debug.Assert(newFirstIndex + newPolyIndex <= PolygonCount);

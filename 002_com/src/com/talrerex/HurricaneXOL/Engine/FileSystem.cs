@@ -99,6 +99,8 @@ namespace com.talrerex.HurricaneXOL.Engine
 			// file exist in here
 			if(File.Exists(content))
 			{
+				// use this option to be new option
+				Remap[option] = option;
 				if(_packers.ContainsKey(option))
 				{
 					_packers[option].CloseGameDataPack();
@@ -108,8 +110,6 @@ namespace com.talrerex.HurricaneXOL.Engine
 				}
 				else
 				{
-					// use this option to be new option
-					Remap[option] = option;
 					ContentPacker p = new ContentPacker();
 					p.ContentFile = content;
 					_packers.Add(option, p);
@@ -209,7 +209,7 @@ namespace com.talrerex.HurricaneXOL.Engine
 				return null;
 			}
 			
-			var p = BaseRoot + path;
+			var p = File.Exists(BaseRoot + path) ? BaseRoot + path : path;
 			FileStream stream = null;
 			
 			if(FileExist(option, path))

@@ -1,0 +1,4 @@
+using Xunit;
+
+// The code under test keeps process-wide singletons (Log, FileSystem, input managers).
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
