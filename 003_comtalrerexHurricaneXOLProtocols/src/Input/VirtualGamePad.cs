@@ -38,37 +38,37 @@ namespace com.talrerex.HurricaneXOL.Protocols.Input
 
         private void InitInternal()
         {
-            AddMapping( Buttons.LeftThumbstickLeft, VirtualPadKeys.LeftButton);
-            AddMapping( Buttons.LeftThumbstickRight, VirtualPadKeys.RightButton);
-            AddMapping( Buttons.LeftThumbstickUp, VirtualPadKeys.UpButton);
-            AddMapping( Buttons.LeftThumbstickDown, VirtualPadKeys.DownButton);
+            AddMapping( Buttons.LeftThumbstickLeft, VirtualPadKeys.Left);
+            AddMapping( Buttons.LeftThumbstickRight, VirtualPadKeys.Right);
+            AddMapping( Buttons.LeftThumbstickUp, VirtualPadKeys.Up);
+            AddMapping( Buttons.LeftThumbstickDown, VirtualPadKeys.Down);
 
-            AddMapping( Buttons.A, VirtualPadKeys.Key6);
-            AddMapping( Buttons.X, VirtualPadKeys.Key7);
-            AddMapping( Buttons.B, VirtualPadKeys.Key8);
-            AddMapping( Buttons.Y, VirtualPadKeys.Key9);
+            AddMapping( Buttons.A, VirtualPadKeys.Jump);
+            AddMapping( Buttons.X, VirtualPadKeys.Punch);
+            AddMapping( Buttons.B, VirtualPadKeys.Defend);
+            AddMapping( Buttons.Y, VirtualPadKeys.Evade);
 
-            AddMapping( Buttons.LeftShoulder, VirtualPadKeys.Key18);
-            AddMapping( Buttons.RightShoulder, VirtualPadKeys.Key19);
-            AddMapping( Buttons.LeftTrigger, VirtualPadKeys.Key20);
-            AddMapping( Buttons.RightTrigger, VirtualPadKeys.Key21);
+            AddMapping( Buttons.LeftShoulder, VirtualPadKeys.LB);
+            AddMapping( Buttons.RightShoulder, VirtualPadKeys.RB);
+            AddMapping( Buttons.LeftTrigger, VirtualPadKeys.LT);
+            AddMapping( Buttons.RightTrigger, VirtualPadKeys.RT);
 
-            AddMapping( Buttons.Back, VirtualPadKeys.Key27);
-            AddMapping( Buttons.Start, VirtualPadKeys.Key26);
-            AddMapping( Buttons.LeftStick, VirtualPadKeys.Key22);
-            AddMapping( Buttons.RightStick, VirtualPadKeys.Key23);
+            AddMapping( Buttons.Back, VirtualPadKeys.Back);
+            AddMapping( Buttons.Start, VirtualPadKeys.Start);
+            AddMapping( Buttons.LeftStick, VirtualPadKeys.LeftStick);
+            AddMapping( Buttons.RightStick, VirtualPadKeys.RightStick);
 
-            AddMapping(PcGamePadKeys.Button1, VirtualPadKeys.Key6);
-            AddMapping(PcGamePadKeys.Button3, VirtualPadKeys.Key7);
-            AddMapping(PcGamePadKeys.Button2, VirtualPadKeys.Key8);
-            AddMapping(PcGamePadKeys.Button4, VirtualPadKeys.Key9);
+            AddMapping(PcGamePadKeys.Button1, VirtualPadKeys.Jump);
+            AddMapping(PcGamePadKeys.Button3, VirtualPadKeys.Punch);
+            AddMapping(PcGamePadKeys.Button2, VirtualPadKeys.Defend);
+            AddMapping(PcGamePadKeys.Button4, VirtualPadKeys.Evade);
 
-            AddMapping(PcGamePadKeys.Button5, VirtualPadKeys.Key18);
-            AddMapping(PcGamePadKeys.Button7, VirtualPadKeys.Key19);
-            AddMapping(PcGamePadKeys.Button6, VirtualPadKeys.Key20);
-            AddMapping(PcGamePadKeys.Button8, VirtualPadKeys.Key21);
-            AddMapping(PcGamePadKeys.Button9, VirtualPadKeys.Key27);
-            AddMapping(PcGamePadKeys.Button10, VirtualPadKeys.Key26);
+            AddMapping(PcGamePadKeys.Button5, VirtualPadKeys.LB);
+            AddMapping(PcGamePadKeys.Button7, VirtualPadKeys.RB);
+            AddMapping(PcGamePadKeys.Button6, VirtualPadKeys.LT);
+            AddMapping(PcGamePadKeys.Button8, VirtualPadKeys.RT);
+            AddMapping(PcGamePadKeys.Button9, VirtualPadKeys.Back);
+            AddMapping(PcGamePadKeys.Button10, VirtualPadKeys.Start);
          }
         #endregion
 
@@ -173,6 +173,7 @@ namespace com.talrerex.HurricaneXOL.Protocols.Input
             if (lastState != null)
             {
                 VirtualPadKeyState lastKeyState = lastState.States[(int)item];
+                nextKeyState.RepeatCount = lastKeyState.RepeatCount;
 
                 if (lastKeyState.Pressed || lastKeyState.Pressing)
                 {
@@ -204,7 +205,7 @@ namespace com.talrerex.HurricaneXOL.Protocols.Input
             }
             else
             {
-                nextKeyState.RepeatCount = 1;
+                nextKeyState.RepeatCount = pressed ? 1 : 0;
                 nextKeyState.Pressed = pressed;
             }
         }
@@ -333,6 +334,10 @@ namespace com.talrerex.HurricaneXOL.Protocols.Input
 
         private void AddDpadMapping(Keys upkeyboardkey, Keys downkeyboardkey, Keys leftkeyboardkey, Keys rightkeyboardkey)
         {
+            AddMapping(upkeyboardkey, VirtualPadKeys.Up);
+            AddMapping(downkeyboardkey, VirtualPadKeys.Down);
+            AddMapping(leftkeyboardkey, VirtualPadKeys.Left);
+            AddMapping(rightkeyboardkey, VirtualPadKeys.Right);
         }
 
         #region IGameInput Members

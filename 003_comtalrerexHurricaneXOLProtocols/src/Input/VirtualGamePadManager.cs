@@ -311,8 +311,8 @@ namespace com.talrerex.HurricaneXOL.Protocols.Input
             {
                 if (_thisPcPad.Length>index && _thisPcPad[index] != null)
                 {
-                    leftThumb = _thisGamePadState[index].ThumbSticks.Left;
-                    rightThumb = _thisGamePadState[index].ThumbSticks.Right;
+                    leftThumb = _thisPcPad[index].ThumbSticks.Left;
+                    rightThumb = _thisPcPad[index].ThumbSticks.Right;
                 }
             }
         }
