@@ -26,9 +26,12 @@ namespace EditorCommon
         static string EvaluateRelativePath(string mainDirPath, string absoluteFilePath)
         {
             // Separators are trimmed first so that a trailing backslash, like the one on the
-            // shader folder, does not produce an empty last segment.
-            string[] firstPathParts = mainDirPath.Trim(Path.DirectorySeparatorChar).Split(Path.DirectorySeparatorChar);
-            string[] secondPathParts = absoluteFilePath.Trim(Path.DirectorySeparatorChar).Split(Path.DirectorySeparatorChar);
+            // shader folder, does not produce an empty last segment. Both separators split, as
+            // the shader folder is built with backslashes and the script's folder comes in the
+            // platform's form; the result uses the batch script's backslashes.
+            char[] separators = { '\\', '/' };
+            string[] firstPathParts = mainDirPath.Trim(separators).Split(separators);
+            string[] secondPathParts = absoluteFilePath.Trim(separators).Split(separators);
 
             int sameCounter = 0;
             for (int i = 0; i < Math.Min(firstPathParts.Length, secondPathParts.Length); i++)
@@ -50,7 +53,7 @@ namespace EditorCommon
             {
                 if (i > sameCounter)
                 {
-                    newPath += Path.DirectorySeparatorChar;
+                    newPath += '\\';
                 }
 
                 newPath += "..";
@@ -63,7 +66,7 @@ namespace EditorCommon
 
             for (int i = sameCounter; i < secondPathParts.Length; i++)
             {
-                newPath += Path.DirectorySeparatorChar;
+                newPath += '\\';
                 newPath += secondPathParts[i];
             }
 
@@ -276,7 +279,7 @@ namespace EditorCommon
 
             // load pre process
 
-            string dataFolder = artRoot + "\\sfx\\";
+            string dataFolder = artRoot + Path.DirectorySeparatorChar + "sfx" + Path.DirectorySeparatorChar;
             
             // Effect names resolve to artRoot\sfx\<name>.sfx.
             XmlDocument doc = new XmlDocument();

@@ -336,7 +336,7 @@ namespace EditorCommon.Graphics
             dir.Normalize();
             dir *= delta * 0.029f;
             _cam.SetPosition(_cam.Position + dir);
-            _target = _lastTarget + dir;
+            _target = _target + dir;
         }
 
         public void OnKeyMove(float left, float dir)
@@ -351,7 +351,7 @@ namespace EditorCommon.Graphics
             u = u * left * _movespeed;
 
             _cam.SetPosition(_cam.Position + d + u);
-            _target = _lastTarget + d+ u;
+            _target = _target + d+ u;
         }
 
         public void SetState(State state)
