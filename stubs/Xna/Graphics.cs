@@ -9,8 +9,6 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         public byte R, G, B, A;
 
-        public Color(byte r, byte g, byte b, byte a) { R = r; G = g; B = b; A = a; }
-        public Color(byte r, byte g, byte b) : this(r, g, b, 255) { }
         public Color(Vector3 v) : this(v.X, v.Y, v.Z, 1f) { }
         public Color(Vector4 v) : this(v.X, v.Y, v.Z, v.W) { }
 
@@ -23,9 +21,6 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             return (byte)Math.Round(Math.Max(0f, Math.Min(1f, value)) * 255f);
         }
-
-        public static Color Black { get { return new Color(0, 0, 0); } }
-        public static Color White { get { return new Color(255, 255, 255); } }
 
         public Vector3 ToVector3() { return new Vector3(R / 255f, G / 255f, B / 255f); }
         public Vector4 ToVector4() { return new Vector4(R / 255f, G / 255f, B / 255f, A / 255f); }
@@ -41,7 +36,5 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public struct VertexElement
     {
-        public short Stream;
-        public short Offset;
     }
 }

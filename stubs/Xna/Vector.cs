@@ -10,35 +10,21 @@ namespace Microsoft.Xna.Framework
         public float X, Y;
 
         public Vector2(float x, float y) { X = x; Y = y; }
-        public Vector2(float value) { X = Y = value; }
 
         public static Vector2 Zero { get { return new Vector2(); } }
-        public static Vector2 One { get { return new Vector2(1f); } }
 
         public float Length() { return (float)Math.Sqrt(X * X + Y * Y); }
-        public float LengthSquared() { return X * X + Y * Y; }
-        public void Normalize() { this = Normalize(this); }
+        public void Normalize() { this = this / Length(); }
 
-        public static Vector2 Normalize(Vector2 v) { return v / v.Length(); }
         public static float Dot(Vector2 a, Vector2 b) { return a.X * b.X + a.Y * b.Y; }
-        public static float Distance(Vector2 a, Vector2 b) { return (a - b).Length(); }
-
-        public static Vector2 Transform(Vector2 v, Matrix m)
-        {
-            return new Vector2(v.X * m.M11 + v.Y * m.M21 + m.M41, v.X * m.M12 + v.Y * m.M22 + m.M42);
-        }
 
         public static Vector2 TransformNormal(Vector2 v, Matrix m)
         {
             return new Vector2(v.X * m.M11 + v.Y * m.M21, v.X * m.M12 + v.Y * m.M22);
         }
 
-        public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.X + b.X, a.Y + b.Y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.X - b.X, a.Y - b.Y); }
-        public static Vector2 operator -(Vector2 a) { return new Vector2(-a.X, -a.Y); }
-        public static Vector2 operator *(Vector2 a, Vector2 b) { return new Vector2(a.X * b.X, a.Y * b.Y); }
         public static Vector2 operator *(Vector2 a, float s) { return new Vector2(a.X * s, a.Y * s); }
-        public static Vector2 operator *(float s, Vector2 a) { return a * s; }
         public static Vector2 operator /(Vector2 a, float s) { return new Vector2(a.X / s, a.Y / s); }
         public static bool operator ==(Vector2 a, Vector2 b) { return a.X == b.X && a.Y == b.Y; }
         public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
@@ -56,10 +42,8 @@ namespace Microsoft.Xna.Framework
 
         public Vector3(float x, float y, float z) { X = x; Y = y; Z = z; }
         public Vector3(Vector2 v, float z) { X = v.X; Y = v.Y; Z = z; }
-        public Vector3(float value) { X = Y = Z = value; }
 
         public static Vector3 Zero { get { return new Vector3(); } }
-        public static Vector3 One { get { return new Vector3(1f); } }
         public static Vector3 UnitX { get { return new Vector3(1, 0, 0); } }
         public static Vector3 UnitY { get { return new Vector3(0, 1, 0); } }
         public static Vector3 UnitZ { get { return new Vector3(0, 0, 1); } }
@@ -74,7 +58,6 @@ namespace Microsoft.Xna.Framework
         public static void Normalize(ref Vector3 v, out Vector3 result) { result = Normalize(v); }
         public static float Dot(Vector3 a, Vector3 b) { return a.X * b.X + a.Y * b.Y + a.Z * b.Z; }
         public static void Dot(ref Vector3 a, ref Vector3 b, out float result) { result = Dot(a, b); }
-        public static float Distance(Vector3 a, Vector3 b) { return (a - b).Length(); }
 
         public static Vector3 Cross(Vector3 a, Vector3 b)
         {
@@ -82,10 +65,6 @@ namespace Microsoft.Xna.Framework
         }
 
         public static void Cross(ref Vector3 a, ref Vector3 b, out Vector3 result) { result = Cross(a, b); }
-
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float amount) { return a + (b - a) * amount; }
-        public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.X, b.X), Math.Min(a.Y, b.Y), Math.Min(a.Z, b.Z)); }
-        public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.X, b.X), Math.Max(a.Y, b.Y), Math.Max(a.Z, b.Z)); }
 
         /// <summary>Row vector times matrix, translation included (w = 1, no divide).</summary>
         public static Vector3 Transform(Vector3 v, Matrix m)
@@ -95,8 +74,6 @@ namespace Microsoft.Xna.Framework
                                v.X * m.M13 + v.Y * m.M23 + v.Z * m.M33 + m.M43);
         }
 
-        public static void Transform(ref Vector3 v, ref Matrix m, out Vector3 result) { result = Transform(v, m); }
-
         public static Vector3 TransformNormal(Vector3 v, Matrix m)
         {
             return new Vector3(v.X * m.M11 + v.Y * m.M21 + v.Z * m.M31,
@@ -104,16 +81,12 @@ namespace Microsoft.Xna.Framework
                                v.X * m.M13 + v.Y * m.M23 + v.Z * m.M33);
         }
 
-        public static void TransformNormal(ref Vector3 v, ref Matrix m, out Vector3 result) { result = TransformNormal(v, m); }
-
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
         public static Vector3 operator -(Vector3 a) { return new Vector3(-a.X, -a.Y, -a.Z); }
         public static Vector3 operator *(Vector3 a, Vector3 b) { return new Vector3(a.X * b.X, a.Y * b.Y, a.Z * b.Z); }
         public static Vector3 operator *(Vector3 a, float s) { return new Vector3(a.X * s, a.Y * s, a.Z * s); }
-        public static Vector3 operator *(float s, Vector3 a) { return a * s; }
         public static Vector3 operator /(Vector3 a, float s) { return new Vector3(a.X / s, a.Y / s, a.Z / s); }
-        public static Vector3 operator /(Vector3 a, Vector3 b) { return new Vector3(a.X / b.X, a.Y / b.Y, a.Z / b.Z); }
         public static bool operator ==(Vector3 a, Vector3 b) { return a.X == b.X && a.Y == b.Y && a.Z == b.Z; }
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
@@ -130,12 +103,8 @@ namespace Microsoft.Xna.Framework
 
         public Vector4(float x, float y, float z, float w) { X = x; Y = y; Z = z; W = w; }
         public Vector4(Vector3 v, float w) { X = v.X; Y = v.Y; Z = v.Z; W = w; }
-        public Vector4(float value) { X = Y = Z = W = value; }
 
         public static Vector4 Zero { get { return new Vector4(); } }
-        public static Vector4 One { get { return new Vector4(1f); } }
-
-        public float Length() { return (float)Math.Sqrt(X * X + Y * Y + Z * Z + W * W); }
 
         public static Vector4 Transform(Vector4 v, Matrix m)
         {
@@ -145,16 +114,10 @@ namespace Microsoft.Xna.Framework
                                v.X * m.M14 + v.Y * m.M24 + v.Z * m.M34 + v.W * m.M44);
         }
 
-        public static Vector4 Transform(Vector3 v, Matrix m) { return Transform(new Vector4(v, 1f), m); }
         public static void Transform(ref Vector3 v, ref Matrix m, out Vector4 result) { result = Transform(new Vector4(v, 1f), m); }
-        public static void Transform(ref Vector4 v, ref Matrix m, out Vector4 result) { result = Transform(v, m); }
 
-        public static Vector4 operator +(Vector4 a, Vector4 b) { return new Vector4(a.X + b.X, a.Y + b.Y, a.Z + b.Z, a.W + b.W); }
         public static Vector4 operator -(Vector4 a, Vector4 b) { return new Vector4(a.X - b.X, a.Y - b.Y, a.Z - b.Z, a.W - b.W); }
-        public static Vector4 operator -(Vector4 a) { return new Vector4(-a.X, -a.Y, -a.Z, -a.W); }
         public static Vector4 operator *(Vector4 a, float s) { return new Vector4(a.X * s, a.Y * s, a.Z * s, a.W * s); }
-        public static Vector4 operator *(float s, Vector4 a) { return a * s; }
-        public static Vector4 operator /(Vector4 a, float s) { return new Vector4(a.X / s, a.Y / s, a.Z / s, a.W / s); }
         public static bool operator ==(Vector4 a, Vector4 b) { return a.X == b.X && a.Y == b.Y && a.Z == b.Z && a.W == b.W; }
         public static bool operator !=(Vector4 a, Vector4 b) { return !(a == b); }
 

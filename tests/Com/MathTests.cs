@@ -87,7 +87,7 @@ namespace Tests.Com
             Near(new Vector3(3, 3, 3), box.max);
 
             AABB moved2;
-            Math3D.AABBFromTransformedAABB(out moved2, new AABB { min = -Vector3.One, max = Vector3.One }, Matrix.CreateRotationZ(MathHelper.PiOver4));
+            Math3D.AABBFromTransformedAABB(out moved2, new AABB { min = new Vector3(-1, -1, -1), max = new Vector3(1, 1, 1) }, Matrix.CreateRotationZ(MathHelper.PiOver4));
             Assert.Equal(1.4142f, moved2.max.X, 3);
             Assert.Equal(1f, moved2.max.Z, 3);
         }

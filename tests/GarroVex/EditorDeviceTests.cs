@@ -114,7 +114,7 @@ namespace Tests.Editor
 
             Assert.Single(Directory.GetFiles("Log", "Test_*.log"));
             Assert.Equal(1280, Xbox360SceneRenderer.InternalRenderWidth);
-            Assert.Equal(new Vector4(0.5f), device._engine.Renderer.BackgroundColor);
+            Assert.Equal(new Vector4(0.5f, 0.5f, 0.5f, 0.5f), device._engine.Renderer.BackgroundColor);
             Renderable grid = Assert.IsType<Renderable>(device._engine.Scene.VisibilitySystem.Primitives.Single());
             Assert.Equal("StaticMesh", grid.Type);
             Assert.Equal(-1, grid.SortLayer);
@@ -156,12 +156,12 @@ namespace Tests.Editor
         public void ReloadScene_SetsTheClipPlanesFromTheScene_AndAddsTheGridToTheNewScene()
         {
             EditorDevice device = Run(1, (d, frame) => { });
-            IPrimitiveHandle box = device.AddAABBHelper(Vector3.Zero, Vector3.One);
+            IPrimitiveHandle box = device.AddAABBHelper(Vector3.Zero, new Vector3(1, 1, 1));
             AABBRenderable aabb = Assert.IsType<AABBRenderable>(box.Renderable);
-            Assert.Equal(Vector3.One, aabb.AABB.max);
+            Assert.Equal(new Vector3(1, 1, 1), aabb.AABB.max);
             device.RemoveAABBHelper(box);
             Assert.DoesNotContain(aabb, device._engine.Scene.VisibilitySystem.Primitives);
-            device.AddAABBHelper(Vector3.Zero, Vector3.One);
+            device.AddAABBHelper(Vector3.Zero, new Vector3(1, 1, 1));
 
             device.ReloadScene("plain.sce");
             Assert.Equal(0.1f, device._camera.NearPlane);
@@ -222,7 +222,7 @@ namespace Tests.Editor
             Vector3 end = new Vector3(4, 0, endZ);
             Vector3 result = Vector3.Zero;
             Assert.Equal(meets, EditorDevice.Plane3DIntersectLine(ref result, ref plane, ref start, ref end));
-            Assert.Equal(meets ? Vector3.Lerp(start, end, along) : Vector3.Zero, result);
+            Assert.Equal(meets ? start + (end - start) * along : Vector3.Zero, result);
         }
     }
 }

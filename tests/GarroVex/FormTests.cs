@@ -34,7 +34,8 @@ namespace Tests.Editor
 
         private static void NearVector(Vector4 expected, Vector4 actual)
         {
-            Assert.True((expected - actual).Length() < 1e-4f, string.Format("expected {0}, got {1}", expected, actual));
+            Vector4 d = expected - actual;
+            Assert.True(d.X * d.X + d.Y * d.Y + d.Z * d.Z + d.W * d.W < 1e-8f, string.Format("expected {0}, got {1}", expected, actual));
         }
 
         [Fact]

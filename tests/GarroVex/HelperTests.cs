@@ -79,11 +79,11 @@ namespace Tests.Editor
             if (message != null)
             {
                 Assert.Equal(message, Assert.Throws<Exception>(() => Helper.GetVector4Attribute(node, "v")).Message);
-                Assert.Equal(Vector4.One, Helper.GetVector4Attribute(node, "v", Vector4.One));
+                Assert.Equal(new Vector4(1, 1, 1, 1), Helper.GetVector4Attribute(node, "v", new Vector4(1, 1, 1, 1)));
             }
             else
             {
-                Assert.Throws<FormatException>(() => Helper.GetVector4Attribute(node, "v", Vector4.One));
+                Assert.Throws<FormatException>(() => Helper.GetVector4Attribute(node, "v", new Vector4(1, 1, 1, 1)));
             }
         }
 

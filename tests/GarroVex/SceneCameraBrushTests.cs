@@ -24,7 +24,7 @@ namespace Tests.Editor
 
         private static void Near(Vector3 expected, Vector3 actual)
         {
-            Assert.True(Vector3.Distance(expected, actual) < 1e-4f, string.Format("expected {0}, got {1}", expected, actual));
+            Assert.True((expected - actual).Length() < 1e-4f, string.Format("expected {0}, got {1}", expected, actual));
         }
 
         [Fact]
