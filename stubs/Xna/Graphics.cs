@@ -1,5 +1,5 @@
 // Stand-in for the XNA Framework 3.1 graphics types this code names (Microsoft.Xna.Framework.Graphics):
-// Color, packed as 8-bit channels, and VertexElement as a plain description. No device draws here.
+// Color, packed as 8-bit channels, and VertexElement, which the code only stores in arrays. No device draws here.
 using System;
 
 namespace Microsoft.Xna.Framework.Graphics
