@@ -1,5 +1,5 @@
 // Stand-in for the engine front end the editor runs on: it loads a scene file's clip data, keeps
-// the fog, audio objects and scene, updates the actors and takes the camera of each frame into a
+// the audio objects and scene, updates the actors and takes the camera of each frame into a
 // view state. It draws nothing. A scene file is XML; its root element may give clipData as
 // "(near,far,z,w)".
 using System.Globalization;
@@ -55,11 +55,6 @@ namespace Engine
         public AudioListener AudioListener { get; set; }
         public AudioEmitter AudioEmitter { get; set; }
 
-        public bool FogEnabled { get; private set; }
-        public Vector4 FogColor { get; private set; }
-        public float FogStart { get; private set; }
-        public float FogEnd { get; private set; }
-
         public GraphicsDevice Device { get { return _deviceMgr.GraphicsDevice; } }
         public Xbox360SceneRenderer Renderer { get { return _renderer; } }
         public SceneGraph Scene { get { return _scene; } }
@@ -112,12 +107,9 @@ namespace Engine
             return _sceneState;
         }
 
+        /// <summary>Nothing to fog: the stand-in has no renderer.</summary>
         public void SetGlobalFog(bool enable, Vector4 color, float start, float end)
         {
-            FogEnabled = enable;
-            FogColor = color;
-            FogStart = start;
-            FogEnd = end;
         }
 
         /// <summary>Nothing to load: the stand-in has no renderer.</summary>

@@ -12,16 +12,6 @@ using Message = System.Windows.Forms.Message;
 
 namespace Tests.Protocols
 {
-    /// <summary>
-    /// The keyboard, the pad manager and the file system's mode are global: tests that use them
-    /// run alone, after the parallel ones.
-    /// </summary>
-    [CollectionDefinition("Shared state", DisableParallelization = true)]
-    public class SharedStateCollection
-    {
-    }
-
-    [Collection("Shared state")]
     public class InputTests : IDisposable
     {
         private readonly VirtualGamePadManager _manager = VirtualGamePadManager.Instance;

@@ -9,7 +9,6 @@ using Mode = com.talrerex.HurricaneXOL.Protocols.CameraDirector.Mode;
 
 namespace Tests.Protocols
 {
-    [Collection("Shared state")]
     public class ProtocolTests
     {
         [Theory]
