@@ -115,7 +115,7 @@ namespace com.talrerex.HurricaneXOL.Protocols
                 /// <summary>
                 /// CLEARRRR
                 /// </summary>
-                public bool cleared { get { return clearBonus1 || clearBonus2; } set { missionClearFlags.SetFlag(1, value);} }
+                public bool cleared { get { return missionClearFlags.IsFlagEnabled(1); } set { missionClearFlags.SetFlag(1, value);} }
                 public bool clearBonus1 { get { return missionClearFlags.IsFlagEnabled(2); } set { missionClearFlags.SetFlag(2, value);}}
                 public bool clearBonus2 { get { return missionClearFlags.IsFlagEnabled(3); } set { missionClearFlags.SetFlag(3, value); } }
             }

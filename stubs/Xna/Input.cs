@@ -70,6 +70,8 @@ namespace Microsoft.Xna.Framework.Input
     {
         private const int WM_KEYDOWN = 0x0100;
         private const int WM_KEYUP = 0x0101;
+        private const int WM_SYSKEYDOWN = 0x0104;
+        private const int WM_SYSKEYUP = 0x0105;
         private const int WM_MOUSEWHEEL = 0x020A;
 
         private static readonly object _sync = new object();
@@ -96,15 +98,28 @@ namespace Microsoft.Xna.Framework.Input
         public bool PreFilterMessage(ref Message m)
         {
             int code = (int)((long)m.WParam & 0xFF);
+            int other = code;
+            if (code >= 0x10 && code <= 0x12)
+            {
+                // Shift, Control and Alt arrive as generic codes: the right key has Shift's right
+                // scan code 0x36 or, for Control and Alt, the extended-key bit 24 of lParam.
+                // Mono's key-up need not carry the key-down's bit, so a key-up releases both sides.
+                long lParam = (long)m.LParam;
+                bool right = code == 0x10 ? ((lParam >> 16) & 0xFF) == 0x36 : ((lParam >> 24) & 1) != 0;
+                code = (int)Keys.LeftShift + (code - 0x10) * 2 + (right ? 1 : 0);
+                other = code ^ 1;
+            }
             lock (_sync)
             {
                 switch (m.Msg)
                 {
                     case WM_KEYDOWN:
+                    case WM_SYSKEYDOWN:
                         _down[code] = true;
                         break;
                     case WM_KEYUP:
-                        _down[code] = false;
+                    case WM_SYSKEYUP:
+                        _down[code] = _down[other] = false;
                         break;
                     case WM_MOUSEWHEEL:
                         _wheel += (short)(((long)m.WParam >> 16) & 0xFFFF);

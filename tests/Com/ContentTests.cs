@@ -161,11 +161,16 @@ namespace Tests.Com
 
                 fs.SetContentFile(PackingOptions.Gamedata, pack, true); // and to the pack again
                 Assert.Equal(7, fs.Deserialize<Sample>(PackingOptions.Gamedata, "data/sample.xml").Value);
+
+                fs.Remap[PackingOptions.Material] = PackingOptions.Gamedata;
+                Assert.True(fs.FileExist(PackingOptions.Material, "data/sample.xml"));
+                Assert.Equal(new[] { "data/sample.xml" }, fs.GetFiles(PackingOptions.Material, "data"));
             }
             finally
             {
                 fs.IsPackingMode = false;
                 fs.SetContentFile(PackingOptions.Gamedata, "", false);
+                fs.Remap[PackingOptions.Material] = PackingOptions.Default;
             }
         }
     }

@@ -116,6 +116,7 @@ namespace Tests.Com
             Assert.Equal(Matrix.Identity, rotation);
 
             Assert.Equal(Matrix.Identity, Math3D.SetRotationV0V1(Vector3.UnitX, Vector3.UnitX));
+            Near(Vector3.UnitY, Vector3.Transform(Vector3.UnitX, Math3D.SetRotationV0V1(Vector3.UnitX, Vector3.UnitY)));
 
             Vector4 axisAngle = Math3D.AxisAngleFromQuaternion(new Quaternion(0, 0, 0.7071068f, 0.7071068f));
             Assert.Equal(MathHelper.PiOver2, axisAngle.W, 3);

@@ -122,6 +122,7 @@ namespace Tests.Editor
             _brush.SetState(SceneCameraBrush.State.Fov);
             _brush.OnMouseDown(MouseButtons.Left, 0, 0);
             _brush.OnMouseMove(100, 0);
+            _brush.OnMouseMove(100, 0);
             Assert.Equal(1.0471871f + (float)(0.3 * Math.PI / 180), _cam.FieldOfView, 5);
             _brush.OnMouseMove(100000, 0);
             Assert.Equal((float)(Math.PI * 2 / 3), _cam.FieldOfView, 5);

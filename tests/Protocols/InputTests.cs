@@ -106,6 +106,17 @@ namespace Tests.Protocols
             Assert.True(input.GetKeyPressing((int)VirtualPadKeys.Jump, 3));
             _manager.ClearState();
             Assert.False(input.GetKeyPressedOrPressing((int)VirtualPadKeys.Jump));
+
+            Message shift = Message.Create(IntPtr.Zero, 0x0100, (IntPtr)0x10, (IntPtr)(0x36 << 16));
+            Message alt = Message.Create(IntPtr.Zero, 0x0104, (IntPtr)0x12, (IntPtr)(1 << 24));
+            Application.FilterMessage(ref shift);
+            Application.FilterMessage(ref alt);
+            Frame();
+            Assert.True(_manager.GetKeyboardIsDown(Keys.RightShift) && _manager.GetKeyboardIsDown(Keys.RightAlt));
+            Message altUp = Message.Create(IntPtr.Zero, 0x0105, (IntPtr)0x12, IntPtr.Zero); // no extended bit, as Mono sends it
+            Application.FilterMessage(ref altUp);
+            Frame();
+            Assert.False(_manager.GetKeyboardIsDown(Keys.RightAlt));
         }
 
         [Fact]
@@ -239,6 +250,14 @@ namespace Tests.Protocols
             Assert.Equal(expected, input.GetChainPressed((int)VirtualPadKeys.Jump, threshold, starter));
             Assert.Equal(expected, input.GetChainState((int)VirtualPadKeys.Jump, threshold, starter) != VirtualPadKeyState.Empty);
             Assert.False(input.GetChainPressed((int)VirtualPadKeys.Punch, false, false));
+
+            Key(Keys.K, false);
+            Key(Keys.J, true);
+            Frame();
+            Frame(960f); // J held longer than ComboThreshold starts no chain
+            Key(Keys.K, true);
+            Frame();
+            Assert.False(_manager.GetUserInput(0).GetChainPressed((int)VirtualPadKeys.Jump, true, false));
         }
 
         [Fact]

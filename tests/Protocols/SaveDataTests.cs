@@ -50,7 +50,7 @@ namespace Tests.Protocols
             data.storyRecrod.levelRecords = new GameSaveData.StoryModeRecord.LevelRecord[1];
             data.storyRecrod.levelRecords[0].ID = 3;
             data.storyRecrod.levelRecords[0].missionClearFlags = new Flag32();
-            data.storyRecrod.levelRecords[0].clearBonus2 = true;
+            data.storyRecrod.levelRecords[0].cleared = true;
             data.storyRecrod.levelRecords[0].bestrankhard = Rank.B;
             data.storyRecrod.levelitemCount.Add(3, 2);
             data.storyRecrod.armySlot0 = 4;
@@ -102,7 +102,7 @@ namespace Tests.Protocols
             {
                 w.Write(1); w.Write(false); w.Write(0u); w.Write(3u);
                 w.Write(120f); w.Write(90f); w.Write(50f); w.Write(77);
-                w.Write(1); w.Write(4); w.Write(4u);
+                w.Write(1); w.Write(4); w.Write(2u);
                 if (v >= 260)
                 {
                     w.Write(2100); w.Write(1); w.Write(2); w.Write(3);
@@ -265,12 +265,12 @@ namespace Tests.Protocols
             {
                 story.levelRecords[i].missionClearFlags = new Flag32();
             }
-            story.levelRecords[0].clearBonus1 = true;
+            story.levelRecords[0].cleared = true;
             story.levelRecords[2].clearBonus2 = true;
             story.levelRecords[1].fresh = true;
             GameSaveData.Header header = new GameSaveData.Header();
             header.GetDataFromeStoryRecord(ref story);
-            Assert.Equal(2, header.levelCleared);
+            Assert.Equal(1, header.levelCleared);
             Assert.Equal(5, header.gold);
             Assert.False(story.levelRecords[1].cleared);
             Assert.Equal(1u, story.levelRecords[1].missionClearFlags.Data);

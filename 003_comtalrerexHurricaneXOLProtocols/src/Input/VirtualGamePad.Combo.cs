@@ -75,7 +75,7 @@ namespace com.talrerex.HurricaneXOL.Protocols.Input
 
         /// <summary>
         /// The key's state when it is pressed within ComboThreshold after a press of another key,
-        /// which still holds a RepeatCount then.
+        /// which still holds a RepeatCount then and has not been held longer than ComboThreshold.
         /// </summary>
         public VirtualPadKeyState GetChainState(int key, bool threshold, bool starterThreshold)
         {
@@ -86,7 +86,7 @@ namespace com.talrerex.HurricaneXOL.Protocols.Input
             {
                 foreach (KeyValuePair<int, VirtualPadKeyState> other in padState.States)
                 {
-                    if (other.Key != key && !other.Value.Pressed && other.Value.RepeatCount > 0)
+                    if (other.Key != key && !other.Value.Pressed && other.Value.RepeatCount > 0 && other.Value.HoldMs <= ComboThreshold)
                     {
                         chained = true;
                         break;

@@ -197,7 +197,7 @@ namespace EditorCommon.Graphics
         private void FovOperation(int deltaY)
         {
             float zoom = (float)(deltaY * 0.003 * Math.PI / 180.0f);
-            float newFov = Math.Min(Math.Max(_cam.FieldOfView + zoom, (float)(Math.PI / 18.0f)), (float)(Math.PI * 2.0f / 3.0f));
+            float newFov = Math.Min(Math.Max(_lastFov + zoom, (float)(Math.PI / 18.0f)), (float)(Math.PI * 2.0f / 3.0f));
 
             _cam.SetProjection(_cam.NearPlane, _cam.FarPlane, newFov, _cam.AspectRatio);
         }

@@ -225,8 +225,8 @@ namespace com.talrerex.HurricaneXOL.Engine
 		/// <returns>true if file exist</returns>
 		public bool FileExist(PackingOptions option, string path)
 		{
-			if(IsPackingMode && _packers.ContainsKey(option))
-				return _packers[option].FileExist(path);
+			if(IsPackingMode && _packers.ContainsKey(Remap[option]))
+				return _packers[Remap[option]].FileExist(path);
 			
 			return File.Exists(path) || File.Exists(BaseRoot+path);
 		}
@@ -240,8 +240,8 @@ namespace com.talrerex.HurricaneXOL.Engine
 		{
 			if(IsPackingMode)
 			{
-				if(_packers.ContainsKey(option))
-					return _packers[option].GetFiles(path);
+				if(_packers.ContainsKey(Remap[option]))
+					return _packers[Remap[option]].GetFiles(path);
 				else
 					return null;
 			}
