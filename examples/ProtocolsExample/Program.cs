@@ -27,7 +27,7 @@ namespace ProtocolsExample
             data.storyRecrod.levelRecords = new GameSaveData.StoryModeRecord.LevelRecord[2];
             data.storyRecrod.levelRecords[0].ID = 1;
             data.storyRecrod.levelRecords[0].missionClearFlags = new Flag32();
-            data.storyRecrod.levelRecords[0].clearBonus1 = true;
+            data.storyRecrod.levelRecords[0].cleared = true;
             data.storyRecrod.levelRecords[0].bestTotal = 2100;
             data.storyRecrod.levelRecords[0].bestranknormal = GameSaveData.Rank.A;
             data.storyRecrod.levelRecords[1].ID = 2;
