@@ -30,6 +30,10 @@ namespace Tests.Com
             Assert.Equal(f.FastRand(5), f.FastRand(-5));
             Assert.Equal(0f, f.NRandf(0));
             Assert.False(float.IsNaN(f.NRandf(2)));
+            float sum = 0;
+            for (int i = 0; i < 20000; i++)
+                sum += Math.Abs(f.NRandf(1));
+            Assert.InRange(sum / 20000, 0.95f, 1.05f); // the mean distance from zero is sigma
         }
 
         [Fact]
@@ -124,10 +128,11 @@ namespace Tests.Com
         public void IDObjectList_AddRemoveFindById()
         {
             var list = new IDObjectList<Item>(1);
+            Item found = null;
+            Assert.False(list.GetObjectByID(0, ref found)); // nothing added yet
             Item a = list.AddObject();
             Item b = list.AddObject();
             Assert.Equal(2, list.Count);
-            Item found = null;
             Assert.True(list.GetObjectByID(b.ID, ref found));
             Assert.Same(b, found);
             int idA = a.ID;
@@ -154,6 +159,9 @@ namespace Tests.Com
             Assert.Same(b, list[0]);
             Assert.Same(c, list[1]);
             Assert.Same(d, list[2]);
+            list.RemoveObjectByID(c.ID);
+            Assert.Same(b, list[0]);
+            Assert.Same(d, list[1]);
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.IO.Compression;
 using System.Text;
 using com.talrerex.HurricaneXOL.Engine;
 using com.talrerex.HurricaneXOL.Engine.Packing;
+using Engine.Base;
 using Xunit;
 
 namespace Tests.Com
@@ -130,6 +131,7 @@ namespace Tests.Com
                 Assert.Equal("object/a.mtl", fs.GetMaterialPathRelative("object/a.mtl"));
                 Assert.Equal(PackingOptions.Sfx, fs.GetPackingOptionsFromString("Sfx"));
                 Assert.Equal(PackingOptions.Misc, fs.GetPackingOptionsFromString("Mix"));
+                Assert.Equal(PackingOptions.Misc, fs.GetPackingOptionsFromString("Misc"));
                 Assert.Equal(PackingOptions.Default, fs.GetPackingOptionsFromString("unknown"));
             }
             finally
@@ -155,7 +157,11 @@ namespace Tests.Com
                 Assert.Null(fs.LoadStream(PackingOptions.UI, "data/sample.xml")); // no pack for UI
                 Assert.Null(fs.GetFiles(PackingOptions.UI, "data"));
 
+                string log = Path.GetTempFileName();
+                Log.Instance.LogFile = log;
                 fs.SetContentFile(PackingOptions.Gamedata, "", false); // back to the default folder
+                Log.Instance.Close();
+                Assert.DoesNotContain("does not exist", File.ReadAllText(log));
                 Assert.Equal(PackingOptions.Default, fs.Remap[PackingOptions.Gamedata]);
                 Assert.Null(fs.LoadStream(PackingOptions.Gamedata, "data/sample.xml"));
 

@@ -20,6 +20,31 @@ namespace Tests.Com
         }
 
         [Fact]
+        public void LogFile_SwitchesAndReopensWithoutLoss_AllCategoryAndBracesAreWritten()
+        {
+            string first = Path.GetTempFileName(), second = Path.GetTempFileName();
+            var logger = new FileLogger { LogFile = first };
+            logger.WriteLine(Log.Category.All, "one");
+            logger.LogFile = second;
+            logger.WriteLine(Log.Category.All, "two");
+            logger.WriteToFile = false;
+            logger.WriteToFile = true;
+            logger.WriteLine(Log.Category.All, "three");
+            logger.Close();
+            Assert.Equal("one", File.ReadAllText(first).Trim());
+            Assert.Equal("two\nthree", File.ReadAllText(second).Replace("\r", "").Trim());
+
+            Log.Instance.Close();
+            Log.Instance.LogFile = first;
+            Log.Instance.Info(Log.Category.All, "everything");
+            Log.Instance.Info("a {plain} message");
+            Log.Instance.Close();
+            string text = File.ReadAllText(first);
+            Assert.Contains("]All-", text);
+            Assert.Contains("--a {plain} message", text);
+        }
+
+        [Fact]
         public void CurrentLevel_FiltersMoreDetailedLevels_AndEnableTraceSwitchesTraceOutput()
         {
             var listener = new StringWriter();

@@ -75,7 +75,9 @@ namespace Tests.Com
 
             Vector3 start = new Vector3(-5, 0, 0), dir = Vector3.UnitX;
             Assert.True(Math3D.AABBIntersectRay(ref hit, ref box, ref start, ref dir));
-            Near(new Vector3(1, 0, 0), hit); // the far side, where the ray leaves the box
+            Near(new Vector3(-1, 0, 0), hit); // the near side, where the ray enters the box
+            Assert.True(Math3D.AABBIntersectRay(ref hit, ref box, ref origin, ref dir));
+            Near(new Vector3(1, 0, 0), hit); // from inside, where the ray leaves it
             Vector3 away = -Vector3.UnitX;
             Assert.False(Math3D.AABBIntersectRay(ref hit, ref box, ref start, ref away));
 

@@ -122,6 +122,15 @@ namespace Tests.Com
         {
             var csm = new CascadedShadowMap();
             Assert.Equal("Cannot specify less than 1 splits", Assert.Throws<Exception>(() => csm.calculateSplitPoints(0, 1, 10, 0.5f)).Message);
+            csm.calculateSplitPoints(2, 1, 10, 0.5f);
+            Assert.Equal(3, csm.SplitPoints.Length);
+            csm.calculateSplitPoints(3, 1, 10, 0.5f); // another count over the same range
+            Assert.Equal(4, csm.SplitPoints.Length);
+            csm.calculateSplitPoints(3, 1, 10, 0); // another lambda
+            Assert.Equal(4f, csm.SplitPoints[1], 3); // linear only: 1 + 9 / 3
+            Assert.Throws<Exception>(() => csm.calculateSplitPoints(0, 1, 20, 0));
+            csm.calculateSplitPoints(3, 1, 20, 0); // the failed call built nothing
+            Assert.Equal(20f, csm.SplitPoints[3]);
             Assert.Contains("Cannot specify less than 2 splits", Assert.Throws<Exception>(() => csm.setSplitPoints(new float[] { 1, 10 })).Message);
             csm.setSplitPoints(new float[] { 1, 5, 10 });
             Assert.Equal(2, csm.SplitCount);

@@ -109,7 +109,7 @@ namespace Engine.Base {
             if (sigma == 0) return 0;
             float x;
             do {
-                x = -(float)Math.Log10(Instance.FastRand());
+                x = -(float)Math.Log(Instance.FastRand());
             } while (_rand.NextDouble() > Math.Exp(-(x - 1) * (x - 1) * 0.5f));
             if ((_rand.Next() & 1) > 0)
                 return x * sigma * 1.2539185f;

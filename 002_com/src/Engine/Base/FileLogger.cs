@@ -16,6 +16,7 @@ namespace Engine.Base
 			set
 			{
 				_logFile = value;
+				Close();
 				OpenFile();
 			}
 		}
@@ -49,7 +50,9 @@ namespace Engine.Base
 				return;
 			}
 			
-			_writer = new StreamWriter(_logFile);
+			// Reopening the same file after WriteToFile was turned off appends to it.
+			_writer = new StreamWriter(_logFile, _logFile == _openedFile);
+			_openedFile = _logFile;
 		}
 		
 		/// <summary>
@@ -100,5 +103,10 @@ namespace Engine.Base
 		/// The _writer.
 		/// </summary>
 		private StreamWriter _writer;
+
+		/// <summary>
+		/// The file last opened.
+		/// </summary>
+		private string _openedFile;
 	}
 }

@@ -31,7 +31,7 @@ namespace Engine.Base {
             _idArray = new int[_pool.Length];
             for (int i = 0; i < _idArray.Length; ++i){
                 _idArray[i] = i;
-                _pool[i] = new T();
+                _pool[i] = new T() { ID = -1 };
             }
         }
         //----------------------------------------------------------------------------------
@@ -50,7 +50,7 @@ namespace Engine.Base {
                 _idArray.CopyTo(newIDArray, 0);
                 for (int i = _idArray.Length; i < newIDArray.Length; ++i){
                     newIDArray[i] = i;
-                    _pool[i] = new T();
+                    _pool[i] = new T() { ID = -1 };
                 }
                 _idArray = newIDArray;
             }
@@ -111,7 +111,7 @@ namespace Engine.Base {
             _idArray[_count] = temp;
         }
         //----------------------------------------------------------------------------------
-        public void RemoveObjectByID( int id ) {
+        public virtual void RemoveObjectByID( int id ) {
             // Find the index with this ID, remove it
             for (int i = 0; i < _count; ++i){
                 if (_idArray[i] == id){
@@ -167,6 +167,11 @@ namespace Engine.Base {
         //----------------------------------------------------------------------------------
         public override void RemoveObject( int index ){
             base.RemoveObject(index);
+            Sort();
+        }
+        //----------------------------------------------------------------------------------
+        public override void RemoveObjectByID( int id ){
+            base.RemoveObjectByID(id);
             Sort();
         }
         //----------------------------------------------------------------------------------

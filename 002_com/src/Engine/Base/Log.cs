@@ -96,6 +96,7 @@ namespace Engine.Base
 			{ Category.UseDefined5, "UseDefined5" },
 			{ Category.UseDefined6, "UseDefined6" },
 			{ Category.None, "" },
+			{ Category.All, "All" },
 		};
 
 		/// <summary>
@@ -231,7 +232,7 @@ namespace Engine.Base
 		public float EndTick()
 		{
 			_watch.Stop();
-			return (float)_watch.ElapsedTicks * 0.00001f;
+			return (float)_watch.Elapsed.TotalMilliseconds;
 		}
         
         public void Info(string format, params Object[] args)
@@ -296,7 +297,7 @@ namespace Engine.Base
 			}
 			
 			// append prefix info here
-			string result = string.Format("[{0}({1})]{2}-{3}:{4}--{5}",Levels[lvl], Thread.CurrentThread.ManagedThreadId, Categories[category], DateTime.Now.Minute, DateTime.Now.Second, string.Format(format, args));
+			string result = string.Format("[{0}({1})]{2}-{3}:{4}--{5}",Levels[lvl], Thread.CurrentThread.ManagedThreadId, Categories[category], DateTime.Now.Minute, DateTime.Now.Second, args.Length == 0 ? format : string.Format(format, args));
 
 			WriteLog(category, result);
 		}

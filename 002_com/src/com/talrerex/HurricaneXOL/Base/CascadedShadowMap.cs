@@ -10,20 +10,22 @@ namespace com.talrerex.HurricaneXOL.Base
     {
         private float _nearDist = -1;
         private float _farDist = -1;
+        private float _lambda = -1;
 
         public void calculateSplitPoints(int splitCount, float nearDist, float farDist, float lambda)
         {
-            if (_nearDist == nearDist && _farDist == farDist)
+            if (_nearDist == nearDist && _farDist == farDist && mSplitCount == splitCount && _lambda == lambda)
             {
                 return;
             }
-            _nearDist = nearDist;
-            _farDist = farDist;
 
             if (splitCount < 1)
             {
                 throw new Exception("Cannot specify less than 1 splits");
             }
+            _nearDist = nearDist;
+            _farDist = farDist;
+            _lambda = lambda;
 
             mSplitPoints = new float[splitCount + 1];
             mOptimalAdjustFactors = new float[splitCount];

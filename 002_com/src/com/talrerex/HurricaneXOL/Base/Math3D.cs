@@ -376,11 +376,10 @@ namespace com.talrerex.HurricaneXOL.Base {
             if (!hit)
                 return false;
             hit = false;
-            if (0f <= mint) {
+            if (0f < mint) {
                 result = p1 + d * mint;
                 hit = true;
-            }
-            if (0f <= maxt) {
+            } else if (0f <= maxt) {
                 result = p1 + d * maxt;
                 hit = true;
             }

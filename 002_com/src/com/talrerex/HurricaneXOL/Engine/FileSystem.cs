@@ -52,6 +52,7 @@ namespace com.talrerex.HurricaneXOL.Engine
                 case "Sfx":
                     return PackingOptions.Sfx;
 
+                case "Misc":
                 case "Mix":
                     return PackingOptions.Misc;
 
@@ -95,6 +96,7 @@ namespace com.talrerex.HurricaneXOL.Engine
 				}
 				
 				Remap[option] = PackingOptions.Default;
+				return;
 			}
 			// file exist in here
 			if(File.Exists(content))

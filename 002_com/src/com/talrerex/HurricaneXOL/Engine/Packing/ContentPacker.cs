@@ -141,6 +141,7 @@ namespace com.talrerex.HurricaneXOL.Engine.Packing
                         break;
                     read += count;
                 }
+                compressedStream.Close();
                 return new MemoryStream(_de.Decrypto(data));
             }
             // An unencrypted entry comes back as a live view over the shared pack stream, so the
