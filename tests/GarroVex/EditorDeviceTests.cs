@@ -112,7 +112,8 @@ namespace Tests.Editor
                 }
             }, () => initialized = true);
 
-            Assert.Single(Directory.GetFiles("Log", "Test_*.log"));
+            Log.Instance.Close();
+            Assert.Contains("EditorGrid.sce not found", File.ReadAllText(Assert.Single(Directory.GetFiles("Log", "Test_*.log"))));
             Assert.Equal(1280, Xbox360SceneRenderer.InternalRenderWidth);
             Assert.Equal(new Vector4(0.5f, 0.5f, 0.5f, 0.5f), device._engine.Renderer.BackgroundColor);
             Renderable grid = Assert.IsType<Renderable>(device._engine.Scene.VisibilitySystem.Primitives.Single());

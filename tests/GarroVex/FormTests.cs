@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
 using EditorCommon;
@@ -77,6 +78,26 @@ namespace Tests.Editor
         }
 
         [Fact]
+        public void ColorForm_KeepsFractions_UnderACommaDecimalCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (ColorForm form = new ColorForm())
+                {
+                    form.SetValue(new Vector4(0.5f, 0.25f, 0, 1), false, false);
+                    Assert.Equal("(0.5,0.25,0)", Get<TextBox>(form, "boxColor").Text);
+                    NearVector(new Vector4(0.5f, 0.25f, 0, 0), form.GetValue());
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void ColorForm_SlidersWriteTheirBoxes_AndCancelIsNotOK()
         {
             using (ColorForm form = new ColorForm())
@@ -113,6 +134,7 @@ namespace Tests.Editor
         [Theory]
         [InlineData("pitchBox", 128, 128, 0, 1.2f)]
         [InlineData("pitchBox", 100, 228, -0.7853982f, 1.2f)]
+        [InlineData("pitchBox", 0, 128, 0.3f, 1.2f)]
         [InlineData("pictureBox2", 228, 28, 0.3f, 0.7853982f)]
         [InlineData("pictureBox2", 28, 228, 0.3f, -2.3561945f)]
         [InlineData("pictureBox2", 128, 28, 0.3f, 1.2f)]
@@ -182,6 +204,9 @@ namespace Tests.Editor
                 Assert.False(form.Visible);
                 Assert.False(form.IsDisposed);
                 Assert.False((bool)type.GetField("OK").GetValue(form));
+                var exit = new FormClosingEventArgs(CloseReason.ApplicationExitCall, false);
+                Raise(form, "OnFormClosing", exit); // only the user's close is turned into hiding
+                Assert.False(exit.Cancel);
             }
         }
 

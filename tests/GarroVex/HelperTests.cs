@@ -117,6 +117,7 @@ namespace Tests.Editor
         public void Paths_WithoutASharedFolderOrBase_AreLeft()
         {
             Assert.Equal("D:\\x.dds", Helper.GetRelativePath("C:\\a", "D:\\x.dds"));
+            Assert.Equal("D:\\x.dds", Helper.GetAbsolutePath("D:\\x.dds", "C:\\a"));
             Assert.Equal("", Helper.GetAbsolutePath("x.dds", ""));
         }
 

@@ -2,10 +2,11 @@
  * Reusable dialog that edits a Vector4 color as three parts: normalized RGB in 0..1, an alpha
  * slider, and an intensity multiplier from 1 to 10. SetValue splits an incoming color into these
  * parts and Start shows the dialog modally. After it closes, the caller checks OK and calls
- * GetValue, which multiplies the parts back together. Closing only hides the window, so one
- * instance can be shown again.
+ * GetValue, which multiplies the parts back together. Closing by the user only hides the window,
+ * so one instance can be shown again. The RGB text is written and read with a dot decimal point.
  */
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Xna.Framework;
@@ -67,7 +68,7 @@ namespace GarroVex
             }
 
 
-            boxColor.Text = "(" + color.X + "," + color.Y + "," + color.Z + ")";
+            boxColor.Text = String.Format(CultureInfo.InvariantCulture, "({0},{1},{2})", color.X, color.Y, color.Z);
             cd.Color = System.Drawing.Color.FromArgb((int)color.W, (int)color.X, (int)color.Y, (int)color.Z);
 
             boxAlpha.Enabled = enableAlpha;
@@ -140,9 +141,9 @@ namespace GarroVex
             string[] stringArray = boxColor.Text.Trim(new char[] { '(', ')' }).Split(',');
 
             Vector3 vec3;
-            vec3.X = Convert.ToSingle(stringArray[0]);
-            vec3.Y = Convert.ToSingle(stringArray[1]);
-            vec3.Z = Convert.ToSingle(stringArray[2]);
+            vec3.X = Convert.ToSingle(stringArray[0], CultureInfo.InvariantCulture);
+            vec3.Y = Convert.ToSingle(stringArray[1], CultureInfo.InvariantCulture);
+            vec3.Z = Convert.ToSingle(stringArray[2], CultureInfo.InvariantCulture);
 
             Vector4 color = new Vector4(vec3, 0.0f);
             
@@ -175,8 +176,11 @@ namespace GarroVex
 
         private void ColorForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Cancelling the close and hiding instead keeps the form and its controls alive for
-            // the next Start, while ShowDialog still returns.
+            // Cancelling the user's close and hiding instead keeps the form and its controls alive
+            // for the next Start, while ShowDialog still returns. Other closes, such as the
+            // application's exit, go on.
+            if (e.CloseReason != CloseReason.UserClosing)
+                return;
             e.Cancel = true;
             Hide();
         }
@@ -216,9 +220,9 @@ namespace GarroVex
             string[] stringArray = boxColor.Text.Trim(new char[] { '(', ')' }).Split(',');
 
             Vector3 vec3;
-            vec3.X = Convert.ToSingle(stringArray[0]);
-            vec3.Y = Convert.ToSingle(stringArray[1]);
-            vec3.Z = Convert.ToSingle(stringArray[2]);
+            vec3.X = Convert.ToSingle(stringArray[0], CultureInfo.InvariantCulture);
+            vec3.Y = Convert.ToSingle(stringArray[1], CultureInfo.InvariantCulture);
+            vec3.Z = Convert.ToSingle(stringArray[2], CultureInfo.InvariantCulture);
 
             Color color = new Color(vec3);
             cd.Color = System.Drawing.Color.FromArgb(color.R, color.G, color.B);
@@ -237,7 +241,7 @@ namespace GarroVex
 
             vec3 = color.ToVector3();
 
-            boxColor.Text = String.Format("({0},{1},{2})", vec3.X, vec3.Y, vec3.Z);
+            boxColor.Text = String.Format(CultureInfo.InvariantCulture, "({0},{1},{2})", vec3.X, vec3.Y, vec3.Z);
             
         }
     }

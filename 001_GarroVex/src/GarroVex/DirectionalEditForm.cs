@@ -56,23 +56,27 @@ namespace GarroVex
 
             // The arc is the right half of a circle of radius 128 centred on the box's left edge
             // at y 128; pitch π/2 puts the needle tip at (0,0).
-            g.DrawArc(new Pen(Color.Black), -128, 0, 256, 256, -90, 180);
+            g.DrawArc(Pens.Black, -128, 0, 256, 256, -90, 180);
 
-            g.DrawLine  (new Pen(Color.Black), 0, 128, Convert.ToSingle(Math.Cos(-_pitchangle)) * 128, 128 + Convert.ToSingle(Math.Sin(-_pitchangle)) * 128);
+            g.DrawLine  (Pens.Black, 0, 128, Convert.ToSingle(Math.Cos(-_pitchangle)) * 128, 128 + Convert.ToSingle(Math.Sin(-_pitchangle)) * 128);
         }
         private void pictureBox2_Paint(object sender, PaintEventArgs e)
         {
             Graphics g = e.Graphics;
 
 
-            g.DrawArc(new Pen(Color.Black), 0, 0, 256, 256, 0, 360);
-            g.DrawLine(new Pen(Color.Black), 128, 128, 128 + Convert.ToSingle(Math.Cos(- _yawangle)) * 128, 128 + Convert.ToSingle(Math.Sin(-_yawangle)) * 128);
+            g.DrawArc(Pens.Black, 0, 0, 256, 256, 0, 360);
+            g.DrawLine(Pens.Black, 128, 128, 128 + Convert.ToSingle(Math.Cos(- _yawangle)) * 128, 128 + Convert.ToSingle(Math.Sin(-_yawangle)) * 128);
         }
 
         private void pitchBox_MouseClick(object sender, MouseEventArgs e)
         {
             double x= Convert.ToDouble(e.X);
             double y = Convert.ToDouble(e.Y) - 128;
+
+            // A click on the pivot itself gives no direction and leaves pitch unchanged.
+            if (x == 0 && y == 0)
+                return;
 
             // asin of y over the distance only covers -π/2..π/2, which is enough for a half
             // circle; a click at (0,0) gives asin(-1), so pitch is π/2.

@@ -418,12 +418,16 @@ namespace GarroVex
         /// <summary>
         /// Undoes GetRelativePath: each "..\" found anywhere in relativePath removes one trailing
         /// folder from openFilePath, and only the text after the last "..\" is appended. An empty
-        /// openFilePath gives an empty result.
+        /// openFilePath gives an empty result; a path with a drive or starting with "\", which
+        /// GetRelativePath leaves unchanged, is returned as it is.
         /// </summary>
         public static string GetAbsolutePath(string relativePath, string openFilePath)
         {
             if (openFilePath == "")
                 return "";
+
+            if (relativePath.Contains(":") || relativePath.StartsWith("\\"))
+                return relativePath;
 
             if (!openFilePath.EndsWith("\\")) openFilePath += "\\";
 

@@ -20,8 +20,11 @@ namespace GarroVex
 
         private void RenameForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing is turned into hiding so the same instance can be shown again; closing from
-            // the title bar leaves OK false.
+            // The user's close is turned into hiding so the same instance can be shown again;
+            // closing from the title bar leaves OK false. Other closes, such as the application's
+            // exit, go on.
+            if (e.CloseReason != CloseReason.UserClosing)
+                return;
             e.Cancel = true;
             this.Hide();
         }

@@ -117,6 +117,8 @@ namespace GarroVex
 
         private void ValueForm_FormClosing(object sender, FormClosingEventArgs e)
         {
+            if (e.CloseReason != CloseReason.UserClosing)
+                return;
             e.Cancel = true;
             Hide();
         }

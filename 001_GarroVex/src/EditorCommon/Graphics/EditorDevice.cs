@@ -121,8 +121,6 @@ namespace EditorCommon.Graphics
 
         public EditorDevice(Control winform, string logFile)
         {
-            base.Initialize();
-
             _form = winform;
 
             _graphics = new GraphicsDeviceManager(this);
@@ -265,7 +263,10 @@ namespace EditorCommon.Graphics
 
             //加载关卡场景
             string message;
-            _engine.LoadSceneFromFile("data/levels/Editor/EditorGrid.sce", out message);
+            if (!_engine.LoadSceneFromFile("data/levels/Editor/EditorGrid.sce", out message))
+            {
+                Log.Instance.Error("Load Scene Error {0}", message);
+            }
 
             _engine.SetGlobalFog(false, Vector4.Zero, 0.0f, 0.0f);
 
@@ -299,6 +300,7 @@ namespace EditorCommon.Graphics
 
             _engine.InitRes();
 
+            base.Initialize();
         }
 
         #region Helper 控制
