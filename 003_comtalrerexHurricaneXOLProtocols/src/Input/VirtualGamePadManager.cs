@@ -98,9 +98,9 @@ namespace com.talrerex.HurricaneXOL.Protocols.Input
             {
                 GamePadState thisState = _thisGamePadState[i];
                 GamePadState lastState = _lastGamePadState[i];
-                if(thisState.IsConnected&&lastState.IsConnected)
+                if(thisState.IsConnected&&lastState.IsConnected&&thisState.IsButtonDown(but) && lastState.IsButtonUp(but))
                 {
-                    return thisState.IsButtonDown(but) && lastState.IsButtonUp(but);
+                    return true;
                 }
             }
             return false;
@@ -245,7 +245,7 @@ namespace com.talrerex.HurricaneXOL.Protocols.Input
         }
         public int GetFirstGamePadIndex()
         {
-            for (PlayerIndex pi = PlayerIndex.One; pi <= PlayerIndex.Three; ++pi)
+            for (PlayerIndex pi = PlayerIndex.One; pi <= PlayerIndex.Four; ++pi)
             {
                 if (GamePad.GetState(pi).IsConnected)
                 {
