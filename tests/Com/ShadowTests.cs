@@ -24,12 +24,14 @@ namespace Tests.Com
             return new AABB { min = new Vector3(-size, -size, -size), max = new Vector3(size, size, size) };
         }
 
-        [Fact]
-        public void E7_LisPSM_FitsVisibleSceneIntoShadowCube()
+        [Theory]
+        [InlineData(0.3f, -1, 0.2f)]
+        [InlineData(0, 0.1f, 1)] // the camera looks toward the light
+        public void E7_LisPSM_FitsVisibleSceneIntoShadowCube(float lightX, float lightY, float lightZ)
         {
             ViewState vs = Camera(new Vector3(0, 2, 15), new Vector3(0, -0.1f, -1), 1, 30);
             AABB scene = Box(5);
-            Vector3 light = Vector3.Normalize(new Vector3(0.3f, -1, 0.2f));
+            Vector3 light = Vector3.Normalize(new Vector3(lightX, lightY, lightZ));
             var lispsm = new LisPSM();
             lispsm.UpdateSceneBound(ref scene, vs, light);
             Matrix shadow = Matrix.Identity;

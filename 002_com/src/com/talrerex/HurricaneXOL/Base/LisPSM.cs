@@ -282,8 +282,9 @@ namespace com.talrerex.HurricaneXOL.Base
         {
             Matrix View;
             // A look direction cannot serve as its own up vector, so a light within 0.1 of the
-            // camera direction uses the camera's up vector instead.
-            if (Math3D.Vector3Alike(ref direction, ref viewState.dir, 0.1f))
+            // camera direction, or of its opposite, uses the camera's up vector instead.
+            Vector3 opposite = -viewState.dir;
+            if (Math3D.Vector3Alike(ref direction, ref viewState.dir, 0.1f) || Math3D.Vector3Alike(ref direction, ref opposite, 0.1f))
             {
                 View = Math3D.MatrixFromCameraRH(viewState.eye, direction, viewState.up, true);
             }
