@@ -125,7 +125,7 @@ namespace Tests.Editor
                 Assert.Equal(new Vector2(0.3f, 1.2f), form.GetValue());
 
                 Raise(Get<PictureBox>(form, "pitchBox"), "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
-                Raise(Get<PictureBox>(form, "pictureBox2"), "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 0, 128, 0));
+                Raise(Get<PictureBox>(form, "yawBox"), "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 0, 128, 0));
                 Assert.Equal((float)(Math.PI / 2), form.GetValue().X, 5);
                 Assert.Equal((float)-Math.PI, form.GetValue().Y, 5);
             }
@@ -135,9 +135,9 @@ namespace Tests.Editor
         [InlineData("pitchBox", 128, 128, 0, 1.2f)]
         [InlineData("pitchBox", 100, 228, -0.7853982f, 1.2f)]
         [InlineData("pitchBox", 0, 128, 0.3f, 1.2f)]
-        [InlineData("pictureBox2", 228, 28, 0.3f, 0.7853982f)]
-        [InlineData("pictureBox2", 28, 228, 0.3f, -2.3561945f)]
-        [InlineData("pictureBox2", 128, 28, 0.3f, 1.2f)]
+        [InlineData("yawBox", 228, 28, 0.3f, 0.7853982f)]
+        [InlineData("yawBox", 28, 228, 0.3f, -2.3561945f)]
+        [InlineData("yawBox", 128, 28, 0.3f, 1.2f)]
         public void DirectionalEditForm_ClickAngles(string box, int x, int y, float pitch, float yaw)
         {
             using (DirectionalEditForm form = new DirectionalEditForm())
@@ -153,7 +153,7 @@ namespace Tests.Editor
         [Theory]
         [InlineData("pitchBox", 0, 0, 64, 128, 0, 64)]
         [InlineData("pitchBox", 1.5707964f, 0, 0, 64, 64, 128)]
-        [InlineData("pictureBox2", 0, 1.5707964f, 128, 64, 192, 128)]
+        [InlineData("yawBox", 0, 1.5707964f, 128, 64, 192, 128)]
         public void DirectionalEditForm_PaintsTheNeedle(string box, float pitch, float yaw, int onX, int onY, int offX, int offY)
         {
             using (DirectionalEditForm form = new DirectionalEditForm())

@@ -209,7 +209,7 @@ namespace GarroVex
         private void trackMul_Scroll(object sender, EventArgs e)
         {
             // The inverse of the mapping in SetValue: slider 450 of 900 gives 1 + 4.5 = 5.5.
-            double d = ((double)trackMul.Value / (double)trackMul.Maximum) * 9;
+            double d = ((double)trackMul.Value / trackMul.Maximum) * 9;
 
             float v = 1.0f + (float)d;
             boxMul.Text = v.ToString();

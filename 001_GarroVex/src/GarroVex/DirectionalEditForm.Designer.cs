@@ -16,10 +16,10 @@ namespace GarroVex
         private void InitializeComponent()
         {
             this.pitchBox = new System.Windows.Forms.PictureBox();
-            this.pictureBox2 = new System.Windows.Forms.PictureBox();
+            this.yawBox = new System.Windows.Forms.PictureBox();
             this.button1 = new System.Windows.Forms.Button();
             ((System.ComponentModel.ISupportInitialize)(this.pitchBox)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox2)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.yawBox)).BeginInit();
             this.SuspendLayout();
             // 
             // pitchBox
@@ -32,15 +32,15 @@ namespace GarroVex
             this.pitchBox.MouseClick += new System.Windows.Forms.MouseEventHandler(this.pitchBox_MouseClick);
             this.pitchBox.Paint += new System.Windows.Forms.PaintEventHandler(this.pitchBox_Paint);
             // 
-            // pictureBox2
+            // yawBox
             // 
-            this.pictureBox2.Location = new System.Drawing.Point(135, 1);
-            this.pictureBox2.Name = "pictureBox2";
-            this.pictureBox2.Size = new System.Drawing.Size(260, 260);
-            this.pictureBox2.TabIndex = 1;
-            this.pictureBox2.TabStop = false;
-            this.pictureBox2.MouseClick += new System.Windows.Forms.MouseEventHandler(this.pictureBox2_MouseClick);
-            this.pictureBox2.Paint += new System.Windows.Forms.PaintEventHandler(this.pictureBox2_Paint);
+            this.yawBox.Location = new System.Drawing.Point(135, 1);
+            this.yawBox.Name = "yawBox";
+            this.yawBox.Size = new System.Drawing.Size(260, 260);
+            this.yawBox.TabIndex = 1;
+            this.yawBox.TabStop = false;
+            this.yawBox.MouseClick += new System.Windows.Forms.MouseEventHandler(this.yawBox_MouseClick);
+            this.yawBox.Paint += new System.Windows.Forms.PaintEventHandler(this.yawBox_Paint);
             // 
             // button1
             // 
@@ -59,18 +59,18 @@ namespace GarroVex
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(482, 267);
             this.Controls.Add(this.button1);
-            this.Controls.Add(this.pictureBox2);
+            this.Controls.Add(this.yawBox);
             this.Controls.Add(this.pitchBox);
             this.Name = "DirectionalEditForm";
             this.Text = "DirectionalEditForm";
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.DirectionalEditForm_Paint);
             ((System.ComponentModel.ISupportInitialize)(this.pitchBox)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox2)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.yawBox)).EndInit();
             this.ResumeLayout(false);
         }
 
         private System.Windows.Forms.PictureBox pitchBox;
-        private System.Windows.Forms.PictureBox pictureBox2;
+        private System.Windows.Forms.PictureBox yawBox;
         private System.Windows.Forms.Button button1;
     }
 }

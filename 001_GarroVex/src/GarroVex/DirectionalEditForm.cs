@@ -60,7 +60,7 @@ namespace GarroVex
 
             g.DrawLine  (Pens.Black, 0, 128, Convert.ToSingle(Math.Cos(-_pitchangle)) * 128, 128 + Convert.ToSingle(Math.Sin(-_pitchangle)) * 128);
         }
-        private void pictureBox2_Paint(object sender, PaintEventArgs e)
+        private void yawBox_Paint(object sender, PaintEventArgs e)
         {
             Graphics g = e.Graphics;
 
@@ -80,7 +80,7 @@ namespace GarroVex
 
             // asin of y over the distance only covers -π/2..π/2, which is enough for a half
             // circle; a click at (0,0) gives asin(-1), so pitch is π/2.
-            double dSin = Math.Asin(y / Math.Sqrt(Convert.ToDouble(x * x + y * y)));
+            double dSin = Math.Asin(y / Math.Sqrt(x * x + y * y));
 
              _pitchangle = - Convert.ToSingle(dSin);
 
@@ -88,20 +88,20 @@ namespace GarroVex
             pitchBox.Invalidate();
         }
 
-        private void pictureBox2_MouseClick(object sender, MouseEventArgs e)
+        private void yawBox_MouseClick(object sender, MouseEventArgs e)
         {
             double x = Convert.ToDouble(e.X) - 128;
             double y = Convert.ToDouble(e.Y) - 128;
 
             if (x > 0)
             {
-                double dSin = Math.Asin(y / Math.Sqrt(Convert.ToDouble(x * x + y * y)));
+                double dSin = Math.Asin(y / Math.Sqrt(x * x + y * y));
 
                 _yawangle = -Convert.ToSingle(dSin);
             }
             else if (x < 0)
             {
-                double dSin = Math.Asin(y / Math.Sqrt(Convert.ToDouble(x * x + y * y)));
+                double dSin = Math.Asin(y / Math.Sqrt(x * x + y * y));
 
                 // Left-half clicks use π minus the asin so the whole circle can be reached; a
                 // click at (0,128) gives yaw -π, drawn pointing left. A click on the vertical
@@ -109,7 +109,7 @@ namespace GarroVex
                 _yawangle = -Convert.ToSingle(Math.PI - dSin);
             }
 
-            pictureBox2.Invalidate();
+            yawBox.Invalidate();
         }
     }
 }

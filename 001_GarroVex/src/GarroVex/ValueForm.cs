@@ -44,7 +44,7 @@ namespace GarroVex
             TrackBar track = sender as TrackBar;
             int i = (int)(track.Tag);
 
-            double f = (double)(_tracks[i].Value) / (double)(_tracks[i].Maximum - _tracks[i].Minimum);
+            double f = (double)_tracks[i].Value / (_tracks[i].Maximum - _tracks[i].Minimum);
             float val = _range[i].X + (_range[i].Y - _range[i].X) * (float)(f);
             _boxes[i].Text = Convert.ToString(val);
         }
@@ -102,7 +102,7 @@ namespace GarroVex
 
         public float GetValue(int index)
         {
-            double f = (double)(_tracks[index].Value) / (double)(_tracks[index].Maximum - _tracks[index].Minimum);
+            double f = (double)_tracks[index].Value / (_tracks[index].Maximum - _tracks[index].Minimum);
             float t = _range[index].X + (_range[index].Y - _range[index].X) * (float)(f);
             return t;
         }

@@ -125,8 +125,6 @@ namespace EditorCommon.Graphics
 
             _graphics = new GraphicsDeviceManager(this);
 
-            _form = winform;
-
             Zoomable = true;
 
             _graphics.PreparingDeviceSettings += new EventHandler<PreparingDeviceSettingsEventArgs>(OnPreparingDeviceSettings);
@@ -163,8 +161,8 @@ namespace EditorCommon.Graphics
             _deviceMgr = new DeviceManager(_graphics, _settings);
 
             //加载资源
-            DirectoryInfo _dirInfo = new DirectoryInfo(_contentRoot);
-            _audioEngine = new AudioEngine(_dirInfo.FullName + "sounddata/HurricaneX.xgs");
+            DirectoryInfo dirInfo = new DirectoryInfo(_contentRoot);
+            _audioEngine = new AudioEngine(dirInfo.FullName + "sounddata/HurricaneX.xgs");
 
             _resMgr = new ResourceManager(_deviceMgr, _audioEngine);
             _resMgr.InitSoundResource();
@@ -428,23 +426,22 @@ namespace EditorCommon.Graphics
 
         public object CreateEffect(string name, Vector3 screenCoord)
         {
-            com.talrerex.HurricaneXOL.Engine.ISFXSystemInstance sFXSystemInstance = _resMgr.GetSFXSystemInstanceFromFileByName(name);
+            com.talrerex.HurricaneXOL.Engine.ISFXSystemInstance sfxInstance = _resMgr.GetSFXSystemInstanceFromFileByName(name);
 
-            if (sFXSystemInstance == null)
+            if (sfxInstance == null)
             {
                 Log.Instance.Warn("failed to load sfx [{0}]", name);
                 return null;
             }
 
-            SFXActor sfx = new SFXActor(sFXSystemInstance, _engine);
+            SFXActor sfx = new SFXActor(sfxInstance, _engine);
 
-            BaseActor t_ba = sfx as BaseActor;
-            t_ba.SetEnable(true);
-            t_ba.AttachTo(_engine.Scene.RootActor, -1);
+            sfx.SetEnable(true);
+            sfx.AttachTo(_engine.Scene.RootActor, -1);
 
             Matrix world = Matrix.CreateTranslation(screenCoord);
 
-            t_ba.SetLocalTransform(world);
+            sfx.SetLocalTransform(world);
 
             sfx.Activate();
 
@@ -457,8 +454,8 @@ namespace EditorCommon.Graphics
         {
             try
             {
-                var sFXSystemInstance = _resMgr.GetSFXSystemInstanceFromFileByName(tempFile);
-                if (sFXSystemInstance == null)
+                var sfxInstance = _resMgr.GetSFXSystemInstanceFromFileByName(tempFile);
+                if (sfxInstance == null)
                 {
                     MessageBox.Show(string.Format("failed to load sfx [{0}]", tempFile));
                     return;
@@ -482,8 +479,7 @@ namespace EditorCommon.Graphics
 
             for (int i = 0; i < tempactors.Count; i++)
             {
-                SFXActor sa = tempactors[i] as SFXActor;
-                CreateEffect(tempFile, (sa as BaseActor).GetLocalTransform().Translation);
+                CreateEffect(tempFile, tempactors[i].GetLocalTransform().Translation);
             }
         }
         #endregion

@@ -144,10 +144,10 @@ namespace EditorCommon.Graphics
             _cam.SetDirection(dir, up);
         }
 
-        private void RotateOperation(int deltaX, int deltaY, bool rejustposition)
+        private void RotateOperation(int deltaX, int deltaY, bool readjustPosition)
         {
-            float ax = -(float)(deltaX) * (float)Math.PI * 0.001f;
-            float ay = -(float)(deltaY) * (float)Math.PI * 0.001f;
+            float ax = -deltaX * (float)Math.PI * 0.001f;
+            float ay = -deltaY * (float)Math.PI * 0.001f;
 
             Vector3 dist = _lastPos - _lastTarget;
             Vector3 axisY = new Vector3(0.0f, 0.0f, 1.0f);
@@ -156,7 +156,7 @@ namespace EditorCommon.Graphics
             Matrix rotY = Matrix.CreateFromAxisAngle(axisY, ax);
             Matrix rotX = Matrix.CreateFromAxisAngle(axisX, ay);
 
-            if (rejustposition)
+            if (readjustPosition)
             {
                 Vector3 newPos = _lastTarget + Vector3.Transform(dist, rotX * rotY);
                 _cam.SetPosition(newPos);
@@ -189,7 +189,7 @@ namespace EditorCommon.Graphics
             Vector3 dir = _cam.Direction;
             float s = (float)(Math.Pow(1.03, Math.Abs(deltaY) / 4));
             dir.Normalize();
-            dir *= (float)Math.Sign(deltaY) * (s - 1.0f);
+            dir *= Math.Sign(deltaY) * (s - 1.0f);
             _cam.SetPosition(_lastPos + dir);
             _target = _lastTarget + dir;
         }
