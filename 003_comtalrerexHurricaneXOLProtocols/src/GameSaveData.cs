@@ -552,7 +552,7 @@ namespace com.talrerex.HurricaneXOL.Protocols
             {
                 get
                 {
-                    return (int)((int)base_PerformanceScore * _DifficutyPara );
+                    return (int)(base_PerformanceScore * _DifficutyPara );
                 }
             }
 
@@ -560,7 +560,7 @@ namespace com.talrerex.HurricaneXOL.Protocols
             {
                 get
                 {
-                    return (int)((int)base_TimeScore * _DifficutyPara );
+                    return (int)(base_TimeScore * _DifficutyPara );
                 }
             }
 
@@ -568,7 +568,7 @@ namespace com.talrerex.HurricaneXOL.Protocols
             {
                 get
                 {
-                    return (int)((int)base_HurtScore * _DifficutyPara );
+                    return (int)(base_HurtScore * _DifficutyPara );
                 }
             }
 
@@ -737,7 +737,7 @@ namespace com.talrerex.HurricaneXOL.Protocols
                     return 0;
 
                 int offset = playerScoreSetting.time_Base - playerScoreSetting.time_Top;
-                return (int)((900f) * (float)(playerScoreSetting.time_Base - playerClearTime) / offset);
+                return (int)(900f * (playerScoreSetting.time_Base - playerClearTime) / offset);
             }
 
             public static int CountPlayerHurtScore(int playerDamageTake, ScoreSetting playerScoreSetting)
@@ -749,8 +749,7 @@ namespace com.talrerex.HurricaneXOL.Protocols
                     return 0;
 
                 int offset = playerScoreSetting.damageTaken_Base - playerScoreSetting.damageTaken_Top;
-                int score = (int)((900f) * (float)(playerScoreSetting.damageTaken_Base - playerDamageTake) / offset);
-                return score;
+                return (int)(900f * (playerScoreSetting.damageTaken_Base - playerDamageTake) / offset);
             }
 
             #region Data Saving/Loading operations
@@ -1208,9 +1207,7 @@ namespace com.talrerex.HurricaneXOL.Protocols
             result.storyRecrod.Load(reader, version);
             if (version >= 291)
             {
-                uint a = reader.ReadUInt32();
-                uint b = reader.ReadUInt32();
-                result.archievements.Init(a, b);
+                result.archievements.Init(reader.ReadUInt32(), reader.ReadUInt32());
                 result.UsedGold =  reader.ReadUInt16();
                 result.CriticalNum = reader.ReadUInt16();
             }

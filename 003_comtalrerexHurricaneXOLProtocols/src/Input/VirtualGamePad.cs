@@ -180,7 +180,7 @@ namespace com.talrerex.HurricaneXOL.Protocols.Input
                     if (pressed)
                     {
                         nextKeyState.Pressing = true;
-                        nextKeyState.HoldMs = ((VirtualPadKeyState)lastKeyState).HoldMs + deltaTime;
+                        nextKeyState.HoldMs = lastKeyState.HoldMs + deltaTime;
                     }
                     else
                     {
@@ -193,11 +193,11 @@ namespace com.talrerex.HurricaneXOL.Protocols.Input
                     if (pressed)
                     {
                         nextKeyState.Pressed = true;
-                        nextKeyState.RepeatCount = ((VirtualPadKeyState)lastKeyState).RepeatCount + 1;
+                        nextKeyState.RepeatCount = lastKeyState.RepeatCount + 1;
                     }
                     else
                     {
-                        nextKeyState.ReleaseMs = ((VirtualPadKeyState)lastKeyState).ReleaseMs + deltaTime;
+                        nextKeyState.ReleaseMs = lastKeyState.ReleaseMs + deltaTime;
                         if (nextKeyState.ReleaseMs > ComboThreshold)
                             nextKeyState.RepeatCount = 0;
                     }
@@ -310,11 +310,11 @@ namespace com.talrerex.HurricaneXOL.Protocols.Input
                         AddDpadMapping(uppcpadkey,downpcpadkey,leftpcpadkey,rightpcpadkey);
                         break;
                     case MappingClass.Mouse:
-                        var upkey4 = GetKey<MouseButtons>(dpad, "up");
-                        var downkey4 = GetKey<MouseButtons>(dpad, "down");
-                        var leftkey4 = GetKey<MouseButtons>(dpad, "left");
-                        var rightkey4 = GetKey<MouseButtons>(dpad, "right");
-                        AddDpadMapping(upkey4, downkey4, leftkey4, rightkey4);
+                        var upmousekey = GetKey<MouseButtons>(dpad, "up");
+                        var downmousekey = GetKey<MouseButtons>(dpad, "down");
+                        var leftmousekey = GetKey<MouseButtons>(dpad, "left");
+                        var rightmousekey = GetKey<MouseButtons>(dpad, "right");
+                        AddDpadMapping(upmousekey, downmousekey, leftmousekey, rightmousekey);
                         break;
                     case MappingClass.None:
                         break;
@@ -389,7 +389,7 @@ namespace com.talrerex.HurricaneXOL.Protocols.Input
 
         public VirtualPadKeyState GetKeyState(int key)
         {
-            if ((key >= 0) && (key < 32))
+            if ((key >= 0) && (key < (int)VirtualPadKeys.Max))
                 return GetState((VirtualPadKeys)key);
 
             return GetSingleKeyState();

@@ -279,10 +279,10 @@ namespace com.talrerex.HurricaneXOL.Protocols.Input
             }
         }
 
-        public VirtualGamePad GetPad(int name)
+        public VirtualGamePad GetPad(int index)
         {
             VirtualGamePad pad = null;
-            _pads.TryGetValue(name,out pad);
+            _pads.TryGetValue(index,out pad);
             return pad;
         }
 
