@@ -46,7 +46,7 @@ namespace Engine.Base {
             if (y == 0 && x == 0) {
                 return 0;
             }
-            float abs_y, angle, r2, r3, coeff_1, coeff_2, result;
+            float abs_y, angle, r2, coeff_1, coeff_2, result;
             coeff_1 = (float)(Math.PI / 4.0f);
             coeff_2 = 3 * coeff_1;
             abs_y = Math.Abs(y);

@@ -35,7 +35,7 @@ namespace com.talrerex.HurricaneXOL.Base
 
             for (int i = 1; i < mSplitCount; ++i)
             {
-                float fIDM = (float)i / (float)mSplitCount;
+                float fIDM = (float)i / mSplitCount;
                 float fLog = (float)(lambda * nearDist * System.Math.Pow((farDist / nearDist), fIDM));
                 float fLinear = (float)(nearDist + fIDM * (farDist - nearDist));
                 float fSplitPoint = fLog + (1 - lambda) * fLinear;

@@ -87,8 +87,8 @@ namespace com.talrerex.HurricaneXOL.Base
 
         public static void CalDownScale4x4Offsets(int width, int height, Vector4[] avSampleOffsets)
         {
-            float tu = 1.0f / (float)width;
-            float tv = 1.0f / (float)height;
+            float tu = 1.0f / width;
+            float tv = 1.0f / height;
 
             int index = 0;
             // Steps of x - 1.5 give -1.5, -0.5, 0.5 and 1.5 texels, centering the sixteen taps;

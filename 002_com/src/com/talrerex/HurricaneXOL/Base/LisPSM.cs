@@ -571,9 +571,9 @@ namespace com.talrerex.HurricaneXOL.Base
 
                             if (0 <= find)
                             {
-                                int kkk = edgeIndices[lastIndex - 1];
+                                int swapIndex = edgeIndices[lastIndex - 1];
                                 edgeIndices[lastIndex - 1] = edgeIndices[ii];
-                                edgeIndices[ii] = kkk;
+                                edgeIndices[ii] = swapIndex;
                                 break;
                             }
                         }
